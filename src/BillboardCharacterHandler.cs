@@ -46,7 +46,7 @@ public class BillboardCharacterHandler : MonoBehaviour
 	float itsViewTestA;
 	float itsViewTestB;
 	float itsViewTestC;
-	Vector2[][] itsUVsSet = new Vector2[][] {new Vector2[] {Vector2.zero}, new Vector2[] {Vector2.zero}, new Vector2[] {Vector2.zero}, new Vector2[] {Vector2.zero}, new Vector2[] {Vector2.zero}, new Vector2[] {Vector2.zero}, new Vector2[] {Vector2.zero}, new Vector2[] {Vector2.zero}};
+	Vector2[][] itsUVsSet = new Vector2[8][];
 	
 	public BillboardCharacterHandler()
 	{
@@ -56,6 +56,37 @@ public class BillboardCharacterHandler : MonoBehaviour
 		itsBillboardSize = 1;
 		itsBillboardScale = 1;
 		itsFrontWeight = 0.5f;
+	}
+	
+	public virtual void Awake()
+	{
+		var halfSize = itsBillboardSize * itsBillboardScale / 2;
+		itsTransform = transform;
+		itsAudioSource = GetComponent<AudioSource>();
+		// Each character steps at its own pace, spread by itsPhaseSpread either way.
+		itsActualInterval = itsPhaseInterval * Random.Range(1 - itsPhaseSpread, 1 + itsPhaseSpread);
+		// The texture holds the 4 views across and the 2 step frames up; a set is phase*4+direction.
+		for (var index = 0; index < 8; index++) {
+			var u = index % 4 / 4f;
+			var v = index / 4 / 2f;
+			itsUVsSet[index] = new Vector2[] {new Vector2(u, v), new Vector2(u + 0.25f, v), new Vector2(u, v + 0.5f), new Vector2(u + 0.25f, v + 0.5f)};
+		}
+		itsSquareMesh = new Mesh();
+		itsSquareMesh.vertices = new Vector3[] {new Vector3(-halfSize, -halfSize, 0), new Vector3(halfSize, -halfSize, 0), new Vector3(-halfSize, halfSize, 0), new Vector3(halfSize, halfSize, 0)};
+		itsSquareMesh.triangles = new int[] {0, 2, 1, 2, 3, 1};
+		itsSquareMesh.uv = itsUVsSet[0];
+		itsBillboard = new GameObject("Billboard");
+		itsBillboardTransform = itsBillboard.transform;
+		itsBillboardTransform.position = itsTransform.position + Vector3.up * itsOffsetY;
+		itsBillboardTransform.rotation = itsTransform.rotation;
+		itsBillboardTransform.parent = itsTransform;
+		itsBillboard.AddComponent<MeshFilter>().mesh = itsSquareMesh;
+		itsBillboardRenderer = itsBillboard.AddComponent<MeshRenderer>();
+		itsBillboardRenderer.material = itsMaterial;
+		// Hidden until Update finds the character in sight.
+		itsBillboardRenderer.enabled = false;
+		itsUvIndexX = -1;
+		itsUvIndexY = -1;
 	}
 	
 	public virtual void Start()
@@ -174,6 +205,29 @@ public class BillboardCharacterHandler : MonoBehaviour
 		// The 0.001 lift keeps the knockdown quad just above the surface it rests on.
 		position.y = groundHeight + 0.001f;
 		itsKnockDown.transform.position = position;
+	}
+	
+	/// <summary>
+	/// Hides the billboard and leaves a body named "KnockDown" lying flat where the character stood,
+	/// a separate object that CheckGround of the others finds and GameReset clears.
+	/// </summary>
+	public virtual void KnockDown()
+	{
+		var theCollider = null as BoxCollider;
+		isKnockDown = true;
+		isInSight = false;
+		itsBillboardRenderer.enabled = false;
+		itsUvIndexX = -1;
+		itsUvIndexY = -1;
+		itsKnockDown = new GameObject("KnockDown");
+		itsKnockDown.transform.position = itsTransform.position;
+		itsKnockDown.transform.eulerAngles = new Vector3(90, itsTransform.eulerAngles.y, 0);
+		itsKnockDown.AddComponent<MeshFilter>().mesh = itsSquareMesh;
+		itsKnockDown.AddComponent<MeshRenderer>().material = itsMaterial;
+		// A thin trigger, so the body is found but stops nobody.
+		theCollider = itsKnockDown.AddComponent<BoxCollider>();
+		theCollider.size = new Vector3(itsBillboardSize * itsBillboardScale, 0.001f, itsBillboardSize * itsBillboardScale);
+		theCollider.isTrigger = true;
 	}
 	
 	public virtual void StandUp()
