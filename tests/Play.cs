@@ -74,10 +74,18 @@ static class Play
 	}
 
 	/// <summary>
-	/// The prefab in slot theIndex of the game controller's enemies, before the round makes them.
+	/// The round's controller, once start-up has made it; its slots hold the prefabs.
 	/// </summary>
 	public static GameWorldController World
 	{
-		get { return GameObject.Find("StartupScreen").GetComponent<StartupScreenAction>().itsGameController.GetComponent<GameWorldController>(); }
+		get { return GameObject.Find("GameController(Clone)").GetComponent<GameWorldController>(); }
+	}
+
+	/// <summary>
+	/// Presses the launcher (at the right hand), holds it theSeconds and lets go.
+	/// </summary>
+	public static void Throw(float theSeconds)
+	{
+		Do("mouse 528 430","down","wait "+theSeconds,"up");
 	}
 }
