@@ -50,7 +50,7 @@ public class GhostAction : MonoBehaviour
 						itsPhase = 6;
 						Destroy(gameObject);
 					}
-					else if ( Vector3.Angle(itsCameraTransform.TransformPoint(itsTransform.position), Vector3.forward) < 10)
+					else if ( Vector3.Angle(itsCameraTransform.InverseTransformPoint(itsTransform.position), Vector3.forward) < 10)
 					{
 						// The ghost rises once 5 more seconds pass without the camera moving or
 						// the angle test failing.
@@ -80,7 +80,7 @@ public class GhostAction : MonoBehaviour
 				itsPhase = 6;
 				Destroy(gameObject);				
 			}
-			else if ( Vector3.Angle(itsCameraTransform.TransformPoint(itsTransform.position), Vector3.forward) > 10)
+			else if ( Vector3.Angle(itsCameraTransform.InverseTransformPoint(itsTransform.position), Vector3.forward) > 10)
 			{
 				itsAppearTime = float.PositiveInfinity;
 				itsPhase = 1;
