@@ -19,7 +19,13 @@ namespace UnityEngine {
 					argument = Convert.ChangeType(argument, parameterType);
 				arguments = new object[] { argument };
 			}
-			return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, arguments, null);
+			// As in Unity, a script's exception is logged and the frame goes on.
+			try {
+				return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, arguments, null);
+			} catch (Exception e) {
+				Console.Error.WriteLine(e);
+				return null;
+			}
 		}
 	}
 
@@ -479,9 +485,10 @@ namespace UnityEngine {
 			bool more;
 			try {
 				more = c.routine.MoveNext();
-			} catch {
+			} catch (Exception e) {
 				c.done = true;
-				throw;
+				Console.Error.WriteLine(e);
+				return;
 			}
 			if (c.done) return;
 			if (!more) {
