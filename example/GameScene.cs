@@ -80,8 +80,13 @@ public static class GameScene
 		// Turned so that its local -(0, 7, 2.2) throws 30 degrees up along the view.
 		GameObject	theLauncher=Make("Launcher",theCamera,new Vector3(0.15f,-0.15f,0.6f));
 		theLauncher.transform.localRotation=Quaternion.Euler(222.5f,0,0);
-		theLauncher.AddComponent<MeshRenderer>().sharedMaterials=new Material[] {new Material(),new Material()};
-		theLauncher.AddComponent<BoxCollider>().size=new Vector3(0.08f,0.08f,0.3f);
+		// Off until LauncherAction sees the player awake (it starts with isEnable false).
+		MeshRenderer	theLauncherRenderer=theLauncher.AddComponent<MeshRenderer>();
+		theLauncherRenderer.sharedMaterials=new Material[] {new Material(),new Material()};
+		theLauncherRenderer.enabled=false;
+		BoxCollider	theLauncherCollider=theLauncher.AddComponent<BoxCollider>();
+		theLauncherCollider.size=new Vector3(0.08f,0.08f,0.3f);
+		theLauncherCollider.enabled=false;
 		LauncherAction	theLauncherAction=theLauncher.AddComponent<LauncherAction>();
 		theLauncherAction.itsGrenade=MakeGrenade();
 		theLauncherAction.itsMaxSpeed=20;
