@@ -73,8 +73,6 @@ namespace UnityEngine {
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public Vector3 normalized { get { return Normalize(this); } }
 
-		public void Normalize() { this = Normalize(this); }
-
 		public static Vector3 Normalize(Vector3 value) {
 			float length = value.magnitude;
 			return length > 1e-5f ? value / length : zero;
@@ -312,12 +310,6 @@ namespace UnityEngine {
 			return FromArray(m);
 		}
 
-		public Vector3 MultiplyPoint(Vector3 p) {
-			Vector3 v = MultiplyPoint3x4(p);
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			return w != 0 && w != 1 ? v / w : v;
-		}
-
 		public Vector3 MultiplyPoint3x4(Vector3 p) {
 			return new Vector3(
 				m00 * p.x + m01 * p.y + m02 * p.z + m03,
@@ -401,8 +393,6 @@ namespace UnityEngine {
 		public Vector3 direction;
 
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	/// <summary>Seeded anew with a fixed seed by Engine.Reset, so runs repeat.</summary>

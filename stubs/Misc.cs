@@ -109,7 +109,6 @@ namespace UnityEngine {
 	public class Material : Object {
 		public Color color = Color.white;
 		public Vector2 mainTextureOffset;
-		public Texture mainTexture;
 
 		public Material() { }
 
@@ -117,7 +116,6 @@ namespace UnityEngine {
 			name = source.name;
 			color = source.color;
 			mainTextureOffset = source.mainTextureOffset;
-			mainTexture = source.mainTexture;
 		}
 	}
 

@@ -156,7 +156,6 @@ namespace UnityEngine {
 
 		public Transform transform { get { return ownTransform; } }
 		public string tag { get { return tagName; } set { tagName = value; } }
-		public bool activeSelf { get { return active; } }
 
 		public bool activeInHierarchy {
 			get {
