@@ -272,11 +272,9 @@ public static class GameScene
 	/// </summary>
 	private static GameObject MakeTransitionCamera()
 	{
-		GameObject	theCamera=Make("TransitionCamera",null,new Vector3(0,60000,-100));
+		GameObject	theCamera=MakeCamera("TransitionCamera",new Vector3(0,60000,-100),true);
 		theCamera.transform.rotation=Quaternion.Euler(90,0,0);
-		theCamera.AddComponent<Camera>().farClipPlane=100000;
-		theCamera.AddComponent<AudioListener>().enabled=false;
-		theCamera.AddComponent<AudioSource>();
+		theCamera.GetComponent<Camera>().farClipPlane=100000;
 		TransitionAction	theAction=theCamera.AddComponent<TransitionAction>();
 		theAction.itsWarpSoundClip=new AudioClip();
 		theAction.itsRestartSoundClip=new AudioClip();
@@ -288,10 +286,7 @@ public static class GameScene
 
 	private static GameObject MakeRetryCamera()
 	{
-		GameObject	theCamera=Make("RetryCamera",null,Vector3.zero);
-		theCamera.AddComponent<Camera>().enabled=false;
-		theCamera.AddComponent<AudioListener>().enabled=false;
-		theCamera.AddComponent<AudioSource>();
+		GameObject	theCamera=MakeCamera("RetryCamera",Vector3.zero,false);
 		RetryAction	theAction=theCamera.AddComponent<RetryAction>();
 		theAction.itsDownSoundClip=new AudioClip();
 		theAction.itsRestartSoundClip=new AudioClip();
@@ -365,10 +360,7 @@ public static class GameScene
 
 	private static GameObject MakeHelpCamera()
 	{
-		GameObject	theCamera=Make("HelpCamera",null,Vector3.zero);
-		theCamera.AddComponent<Camera>().enabled=false;
-		theCamera.AddComponent<AudioListener>().enabled=false;
-		theCamera.AddComponent<AudioSource>();
+		GameObject	theCamera=MakeCamera("HelpCamera",Vector3.zero,false);
 		HelpAction	theAction=theCamera.AddComponent<HelpAction>();
 		theAction.itsHelpText=new TextAsset[] {Text("Help1.txt"),Text("Help2.txt"),Text("Help3.txt")};
 		theAction.itsClickSoundClip=new AudioClip();
@@ -423,6 +415,18 @@ public static class GameScene
 		theAction.itsRadius=theRadius;
 		theAction.itsMaxPower=theMaxPower;
 		return theExplosion;
+	}
+
+	/// <summary>
+	/// A camera prefab of its own (flights, help), its listener off until its action swaps it in.
+	/// </summary>
+	private static GameObject MakeCamera(string theName,Vector3 thePosition,bool isEnabled)
+	{
+		GameObject	theCamera=Make(theName,null,thePosition);
+		theCamera.AddComponent<Camera>().enabled=isEnabled;
+		theCamera.AddComponent<AudioListener>().enabled=false;
+		theCamera.AddComponent<AudioSource>();
+		return theCamera;
 	}
 
 	/// <summary>
