@@ -14,6 +14,7 @@ public class GameScoreManager : MonoBehaviour
 
 	private	int			itsScore;
 	private	bool		isGameBusy;
+	private	bool		isGameOver;
 	private	bool		isDisplay;
 	private	bool		isDoubleScore;
 	private	bool		isCalamity;
@@ -35,6 +36,7 @@ public class GameScoreManager : MonoBehaviour
 	{
 		itsScore=0;
 		isGameBusy=false;
+		isGameOver=false;
 		isDisplay=false;
 		isDoubleScore=false;
 		isCalamity=false;
@@ -54,7 +56,7 @@ public class GameScoreManager : MonoBehaviour
 				Instantiate(itsMeteorGenerator);
 			}
 			// Running out of time ends the round; GameWorldController sees it through RefGameBusy.
-			if (itsTimeLeft<=0) isGameBusy=false;
+			if (itsTimeLeft<=0) GameEnd();
 		}
 
 		if (isFadeout && 0<itsDisplayAlpha) itsDisplayAlpha=Mathf.Max(itsDisplayAlpha-Time.deltaTime,0);
@@ -90,14 +92,15 @@ public class GameScoreManager : MonoBehaviour
 	public virtual void GameEnd()
 	{
 		isGameBusy=false;
+		isGameOver=true;
 	}
 
 	/// <summary>
-	/// Points count only while the clock runs, twice over after SetDoubleScore.
+	/// Points count from the set-up until the round ends, twice over after SetDoubleScore.
 	/// </summary>
 	public virtual void IncreaseScore(int theScore)
 	{
-		if (isGameBusy) itsScore+=isDoubleScore?theScore*2:theScore;
+		if (!isGameOver) itsScore+=isDoubleScore?theScore*2:theScore;
 	}
 
 	public virtual void SetDoubleScore() { isDoubleScore=true; }

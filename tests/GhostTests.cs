@@ -5,7 +5,7 @@ public class GhostTests
 {
 	/// <summary>
 	/// Standing still at the start and looking at the ghost raises it after 5 s; a grenade that
-	/// bursts by it scores and doubles the score from then on.
+	/// bursts by it scores, before the round starts, and doubles the score from then on.
 	/// </summary>
 	[Fact]
 	public void GhostRisesWhenLookedAtAndAHitDoublesTheScore()
@@ -16,11 +16,13 @@ public class GhostTests
 		Assert.True(Play.Until(()=>1.4f<=theGhost.position.y,15));
 		Play.Throw(1.13f);
 		Assert.True(Play.Until(()=>!theGhost,3));
-		// Its points come before the clock runs, but the double stays for the round.
-		GameScoreManager theManager=GameObject.Find("WorldDicePrefab(Clone)").GetComponent<GameScoreManager>();
-		theManager.GameStart();
-		theManager.IncreaseScore(3);
+		// Its points count before the clock runs, and the double stays for the round.
+		Play.Do("axis Horizontal -1","wait 1","axis Horizontal 0","axis Vertical 1");
+		Assert.True(Play.Until(()=>Play.Screen.Contains("得点"),8));
+		Play.Do("axis Vertical 0");
+		Assert.Equal("得点 100 | 残り 180",Play.Screen);
+		GameObject.Find("WorldDicePrefab(Clone)").GetComponent<GameScoreManager>().IncreaseScore(3);
 		Engine.Step();
-		Assert.Contains("得点 6",Play.Screen);
+		Assert.StartsWith("得点 106 ",Play.Screen);
 	}
 }

@@ -24,25 +24,25 @@ public class RoundTests
 	}
 
 	/// <summary>
-	/// Points count only while the clock runs, twice over after SetDoubleScore; after GameEnd the
-	/// clock stands and the score stays shown.
+	/// Points count from the set-up, before the clock runs, twice over after SetDoubleScore; after
+	/// GameEnd the clock stands, the score stays shown and later points are lost.
 	/// </summary>
 	[Fact]
-	public void PointsCountOnlyWhileTheClockRunsAndDoubleAfterSetDoubleScore()
+	public void PointsCountFromTheSetUpUntilTheEndAndDoubleAfterSetDoubleScore()
 	{
 		Play.ToMenu();
 		GameScoreManager theManager=Manager;
 		GameScoreProbe theProbe=GameObject.Find("Ghost(Clone)").GetComponent<GameScoreProbe>();
 		theProbe.IncreaseScore(5);
 		WalkIn();
-		Assert.StartsWith("得点 0 ",Play.Screen);
+		Assert.StartsWith("得点 5 ",Play.Screen);
 		theProbe.IncreaseScore(5);
 		Engine.Step();
-		Assert.StartsWith("得点 5 ",Play.Screen);
+		Assert.StartsWith("得点 10 ",Play.Screen);
 		theManager.SetDoubleScore();
 		theProbe.IncreaseScore(5);
 		Engine.Step();
-		Assert.StartsWith("得点 15 ",Play.Screen);
+		Assert.StartsWith("得点 20 ",Play.Screen);
 		theManager.GameEnd();
 		Assert.False(theManager.RefGameBusy());
 		theProbe.IncreaseScore(5);
