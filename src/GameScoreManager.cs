@@ -87,7 +87,7 @@ public class GameScoreManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops the clock; the score stays shown.
+	/// Stops the clock; the score stays shown and later points are lost.
 	/// </summary>
 	public virtual void GameEnd()
 	{
