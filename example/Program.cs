@@ -24,6 +24,8 @@ public class Device
 		Engine.Reset();
 		GameScene.Build();
 		new Device(Console.Out).Run(Console.In);
+		// The end of the input ends the program as a quit does.
+		if (!Engine.isQuit) Application.Quit();
 	}
 
 	public void Run(TextReader theInput)

@@ -555,6 +555,7 @@ namespace UnityEngine {
 	public static class Application {
 		public static bool isEditor { get { return false; } }
 
-		public static void Quit() { Engine.Quit(); }
+		/// <summary>Writes PlayerPrefs, as Unity does on quitting, and ends the run.</summary>
+		public static void Quit() { PlayerPrefs.Save(); Engine.Quit(); }
 	}
 }

@@ -261,7 +261,7 @@ namespace UnityEngine {
 		public bool emit = true;
 	}
 
-	/// <summary>Kept in PlayerPrefs.txt beside the program, loaded on first use, written by Save.</summary>
+	/// <summary>Kept in PlayerPrefs.txt beside the program, loaded on first use, written by Save and on Application.Quit.</summary>
 	public static class PlayerPrefs {
 		private static Dictionary<string, object> values;
 
