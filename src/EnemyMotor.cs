@@ -89,20 +89,19 @@ public class EnemyMotor : MonoBehaviour
 	private void Patrol()
 	{
 		Vector3	theOffset;
-		Vector3	thePosition;
-		float	theDistance;
+		Vector3	theTarget;
+		Vector3	theMove;
 		float	theStep;
 
 		theOffset=itsTransform.position-itsCenter;
 		theOffset.y=0;
-		// Back onto the circle at walking speed (after a chase), and one step round it.
-		theDistance=Mathf.MoveTowards(theOffset.magnitude,itsRadius,itsWalkSpeed*Time.deltaTime);
+		// One step round the circle; off it (after a chase) it walks straight for that point.
 		theStep=itsTurnDirection*itsWalkSpeed*Time.deltaTime/itsRadius*Mathf.Rad2Deg;
-		theOffset=Quaternion.AngleAxis(theStep,Vector3.up)*theOffset.normalized*theDistance;
-		thePosition=itsCenter+theOffset;
-		thePosition.y=itsTransform.position.y;
-		itsTransform.position=thePosition;
-		itsTransform.rotation=Quaternion.LookRotation(Vector3.Cross(Vector3.up,theOffset)*itsTurnDirection);
+		theTarget=itsCenter+Quaternion.AngleAxis(theStep,Vector3.up)*theOffset.normalized*itsRadius;
+		theTarget.y=itsTransform.position.y;
+		theMove=Vector3.MoveTowards(itsTransform.position,theTarget,itsWalkSpeed*Time.deltaTime)-itsTransform.position;
+		itsTransform.position+=theMove;
+		if (0<theMove.magnitude) itsTransform.rotation=Quaternion.LookRotation(theMove);
 	}
 
 	private void Chase()

@@ -79,6 +79,13 @@ namespace UnityEngine {
 		}
 
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
+
+		/// <summary>From current towards target by at most maxDistanceDelta.</summary>
+		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
+			Vector3 offset = target - current;
+			float length = offset.magnitude;
+			return length <= maxDistanceDelta || length == 0 ? target : current + offset / length * maxDistanceDelta;
+		}
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
 		public static Vector3 Cross(Vector3 a, Vector3 b) {

@@ -212,7 +212,7 @@ public class RoundTests
 
 	/// <summary>
 	/// The goblin left after a throw sees the player come near and runs at it; once the player has
-	/// walked out of its sight it goes back to its circle round the box.
+	/// walked out of its sight it walks back to its circle round the box.
 	/// </summary>
 	[Fact]
 	public void AnEnemyChasesThePlayerInSightAndGoesBackWhenItLosesIt()
@@ -223,7 +223,16 @@ public class RoundTests
 		Assert.True(Play.Until(()=>Vector3.Distance(theGoblin.position,thePlayer.position)<1.5f,10));
 		Play.Do("axis Vertical -1","wait 6","axis Vertical 0");
 		Assert.True(6<Flat(theGoblin.position-theCenter).magnitude);
-		Assert.True(Play.Until(()=>Mathf.Abs(Flat(theGoblin.position-theCenter).magnitude-3.2f)<1e-3f,40));
+		// On its way back it walks at its walking speed.
+		Vector3 theLast=theGoblin.position;
+		float theFastest=0;
+		Assert.True(Play.Until(()=>
+		{
+			theFastest=Mathf.Max(theFastest,Flat(theGoblin.position-theLast).magnitude/Time.deltaTime);
+			theLast=theGoblin.position;
+			return Mathf.Abs(Flat(theGoblin.position-theCenter).magnitude-3.2f)<1e-3f;
+		},40));
+		Assert.Equal(theGoblin.GetComponent<EnemyMotor>().itsWalkSpeed,theFastest,2);
 	}
 
 	/// <summary>
