@@ -72,7 +72,8 @@ public class BillboardCharacterHandler : MonoBehaviour
 			itsUVsSet[index] = new Vector2[] {new Vector2(u, v), new Vector2(u + 0.25f, v), new Vector2(u, v + 0.5f), new Vector2(u + 0.25f, v + 0.5f)};
 		}
 		itsSquareMesh = new Mesh();
-		itsSquareMesh.vertices = new Vector3[] {new Vector3(-halfSize, -halfSize, 0), new Vector3(halfSize, -halfSize, 0), new Vector3(-halfSize, halfSize, 0), new Vector3(halfSize, halfSize, 0)};
+		// Clockwise seen from +z, the side Update turns to the camera, with u running to its right.
+		itsSquareMesh.vertices = new Vector3[] {new Vector3(halfSize, -halfSize, 0), new Vector3(-halfSize, -halfSize, 0), new Vector3(halfSize, halfSize, 0), new Vector3(-halfSize, halfSize, 0)};
 		itsSquareMesh.triangles = new int[] {0, 2, 1, 2, 3, 1};
 		itsSquareMesh.uv = itsUVsSet[0];
 		itsBillboard = new GameObject("Billboard");
@@ -221,7 +222,7 @@ public class BillboardCharacterHandler : MonoBehaviour
 		itsUvIndexY = -1;
 		itsKnockDown = new GameObject("KnockDown");
 		itsKnockDown.transform.position = itsTransform.position;
-		itsKnockDown.transform.eulerAngles = new Vector3(90, itsTransform.eulerAngles.y, 0);
+		itsKnockDown.transform.eulerAngles = new Vector3(-90, itsTransform.eulerAngles.y, 0);
 		itsKnockDown.AddComponent<MeshFilter>().mesh = itsSquareMesh;
 		itsKnockDown.AddComponent<MeshRenderer>().material = itsMaterial;
 		// A thin trigger, so the body is found but stops nobody.

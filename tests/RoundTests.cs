@@ -262,7 +262,8 @@ public class RoundTests
 
 	/// <summary>
 	/// Each goblin round the box shows the view of the side the camera sees (front 0, right 1, back
-	/// 2, left 3) in both step frames, and its step sounds take turns.
+	/// 2, left 3) in both step frames, the front of its quad towards the camera, and its step sounds
+	/// take turns; a knocked-down body lies face up.
 	/// </summary>
 	[Fact]
 	public void BillboardsShowTheViewSeenFromTheCameraAndStepInTurn()
@@ -288,12 +289,19 @@ public class RoundTests
 				Vector2 theUv=theBillboard.GetComponent<MeshFilter>().mesh.uv[0];
 				Assert.Equal((theAngle<45?0:135<theAngle?2:0<theLocal.x?1:3)*0.25f,theUv.x);
 				theViews.Add(theUv);
+				// The camera sees the quad's front, u running to its right.
+				Vector3[] theCorners=Corners(theBillboard);
+				Assert.True(0<Vector3.Dot(Front(theBillboard),theCamera.position-theBillboard.position));
+				Assert.True(0<Vector3.Dot(theCorners[1]-theCorners[0],theCamera.right));
 			}
 			if (theEarlier+theSteps.Count<theSound.oneShotCount) theSteps.Add(theSound.lastOneShotClip);
 		}
 		Assert.Equal(8,theViews.Count);
 		Assert.True(10<theSteps.Count);
 		for (int cntr=1;cntr<theSteps.Count;cntr++) Assert.Same(theClips[theClips[0]==theSteps[cntr-1]?1:0],theSteps[cntr]);
+		// A knocked-down body lies with its front up.
+		theGoblins[0].GetComponent<BillboardCharacterHandler>().KnockDown();
+		Assert.True(0.999f<Front(GameObject.Find("KnockDown").transform).y);
 	}
 
 	/// <summary>
@@ -388,6 +396,23 @@ public class RoundTests
 	private static GameScoreManager Manager { get { return GameObject.Find("WorldDicePrefab(Clone)").GetComponent<GameScoreManager>(); } }
 
 	/// <summary>From the menu into the start sensor, standing still once the clock shows.</summary>
+	private static Vector3[] Corners(Transform theQuad)
+	{
+		return System.Array.ConvertAll(theQuad.GetComponent<MeshFilter>().mesh.vertices,theQuad.TransformPoint);
+	}
+
+	/// <summary>
+	/// The way the quad's front faces in the world: its triangles are clockwise seen from there.
+	/// </summary>
+	private static Vector3 Front(Transform theQuad)
+	{
+		Vector3[] theCorners=Corners(theQuad);
+		int[] theTriangles=theQuad.GetComponent<MeshFilter>().mesh.triangles;
+		Vector3 theSum=Vector3.zero;
+		for (int cntr=0;cntr<theTriangles.Length;cntr+=3) theSum+=Vector3.Cross(theCorners[theTriangles[cntr+1]]-theCorners[theTriangles[cntr]],theCorners[theTriangles[cntr+2]]-theCorners[theTriangles[cntr]]).normalized;
+		return theSum/(theTriangles.Length/3);
+	}
+
 	private static void WalkIn()
 	{
 		Play.Do("axis Vertical 1");
