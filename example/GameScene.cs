@@ -146,14 +146,14 @@ public static class GameScene
 
 	private static GameObject MakeBoard()
 	{
-		GameObject	theBoard=MakeBody("Board","Barrier",new Vector3(2,3,0.1f),1);
+		GameObject	theBoard=MakeBody("Board","Barrier",new Vector3(2,3,0.1f),2);
 		theBoard.AddComponent<BoardAction>().itsScore=20;
 		return theBoard;
 	}
 
 	private static GameObject MakeBox()
 	{
-		GameObject	theBox=MakeBody("Box","Barrier",new Vector3(1.2f,1.2f,1.2f),2);
+		GameObject	theBox=MakeBody("Box","Barrier",new Vector3(1.2f,1.2f,1.2f),25);
 		theBox.AddComponent<BoxAction>().itsScoreRate=5;
 		return theBox;
 	}
@@ -175,7 +175,7 @@ public static class GameScene
 
 	private static GameObject MakeFence()
 	{
-		GameObject	theFence=MakeBody("Fence","Barrier",new Vector3(0.6f,1.94f,0.6f),1);
+		GameObject	theFence=MakeBody("Fence","Barrier",new Vector3(0.6f,1.94f,0.6f),35);
 		theFence.GetComponent<Rigidbody>().isKinematic=true;
 		theFence.GetComponent<Rigidbody>().useGravity=false;
 		theFence.AddComponent<FenceAction>().itsScoreRate=3;
@@ -434,7 +434,7 @@ public static class GameScene
 	/// </summary>
 	private static GameObject MakeKnockdownTarget(string theName,Vector3 theSize,float theLimitDistance)
 	{
-		GameObject	theTarget=MakeBody(theName,null,theSize,1);
+		GameObject	theTarget=MakeBody(theName,null,theSize,30);
 		theTarget.AddComponent<KnockdownAction>();
 		theTarget.AddComponent<ObjectCullingController>().itsLimitDistance=theLimitDistance;
 		return theTarget;

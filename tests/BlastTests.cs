@@ -109,9 +109,9 @@ public class BlastTests
 	}
 
 	/// <summary>
-	/// In a round, a grenade thrown at the box moves it, and at rest it scores the distance times
-	/// its rate 5; one thrown at the board lays it flat, and about 10 s after it was set up it scores
-	/// its 20.
+	/// In a round, a grenade thrown at the box moves it a few units, and at rest it scores the
+	/// distance times its rate 5; one thrown at the board lays it flat, and about 10 s after it was
+	/// set up it scores its 20.
 	/// </summary>
 	[Fact]
 	public void ThrownGrenadesScoreTheBoxByItsMoveAndTheBoardLyingFlat()
@@ -122,6 +122,8 @@ public class BlastTests
 		int theScore=ScoreAfterBurst(0.9f);
 		Assert.True(Play.Until(()=>theScore<Score,5));
 		Assert.Equal(theScore+Mathf.FloorToInt(Vector3.Distance(theBox.position,theStart)*5),Score);
+		// A few units, not out of the world.
+		Assert.InRange(Vector3.Distance(theBox.position,theStart),0.2f,10);
 		Transform theBoard=Nearest(typeof(BoardAction),new Vector3(0,0,-61));
 		theScore=ScoreAfterBurst(1.3f);
 		Assert.True(Play.Until(()=>theScore<Score,12));

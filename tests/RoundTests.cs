@@ -75,10 +75,10 @@ public class RoundTests
 	}
 
 	/// <summary>
-	/// With the boss blasted and the way cleared by throws, walking up to the monolith raises it,
-	/// lit and sounding; its face filling the view clears the round: the score stays, the flight
-	/// shows its captions high up, turns birdseye culling on and off, lands back at the player and
-	/// wakes it, and the monolith sinks.
+	/// With the boss blasted and the goblins cleared by throws, walking round the box and the board
+	/// up to the monolith raises it, lit and sounding; its face filling the view clears the round:
+	/// the score stays, the flight shows its captions high up, turns birdseye culling on and off,
+	/// lands back at the player and wakes it, and the monolith sinks.
 	/// </summary>
 	[Fact]
 	public void WalkingUpToTheRisenMonolithClearsTheRound()
@@ -91,16 +91,21 @@ public class RoundTests
 		GameObject theBurst=GameObject.Find("Launcher").GetComponent<LauncherAction>().itsGrenade.GetComponent<GrenadeAction>().itsExplosion;
 		for (int cntr=0;cntr<3;cntr++) Object.Instantiate(theBurst,theBoss.transform.position+Vector3.down*0.5f,Quaternion.identity);
 		Assert.True(Play.Until(()=>!theBoss,1));
-		// Two throws clear the goblins round the box, one more knocks the board away.
+		// Two throws clear the goblins round the box. The box, moved only a few units, and the board
+		// still stand on x 0, so the walk goes round them: a quarter turn and on until theTest holds,
+		// east to x 2.4 (between the marker stone and the next post), north inside the posts, back.
 		Play.Throw(0.9f);
 		Play.Do("wait 0.5");
 		Play.Throw(0.8f);
-		Play.Do("wait 1","axis Vertical 1");
-		Assert.True(Play.Until(()=>-66<thePlayer.position.z,10));
-		Play.Do("axis Vertical 0");
-		Play.Throw(0.5f);
-		Play.Do("wait 3","axis Vertical 1");
-		Assert.True(Play.Until(()=>5<theMonolith.transform.position.y,20));
+		void Walk(int theTurn,System.Func<bool> theTest)
+		{
+			Play.Do("axis Vertical 0","axis Horizontal "+theTurn,"wait 1","axis Horizontal 0","axis Vertical 1");
+			Assert.True(Play.Until(theTest,20));
+		}
+		Walk(1,()=>2.4f<thePlayer.position.x);
+		Walk(-1,()=>-56<thePlayer.position.z);
+		Walk(-1,()=>thePlayer.position.x<0);
+		Walk(1,()=>5<theMonolith.transform.position.y);
 		// 10 units from the monolith's centre.
 		Assert.InRange(thePlayer.position.z,-9.27f,-9.17f);
 		Assert.True(theMonolith.GetComponent<Light>().enabled);
