@@ -301,7 +301,7 @@ public static class GameScene
 	/// </summary>
 	private static GameObject MakeWorldDice(GameObject theExplosion)
 	{
-		GameObject	theDice=MakeBody("WorldDicePrefab",null,new Vector3(2.4f,2.4f,2.4f),5);
+		GameObject	theDice=MakeBody("WorldDicePrefab",null,new Vector3(2.4f,2.4f,2.4f),8);
 		theDice.AddComponent<DiceAction>().itsUnitScore=5;
 
 		GameObject	theGenerator=Make("MeteorGenerator",null,Vector3.zero);
