@@ -17,9 +17,8 @@ public class GhostTests
 		Play.Throw(1.13f);
 		Assert.True(Play.Until(()=>!theGhost,3));
 		// Its points count before the clock runs, and the double stays for the round.
-		Play.Do("axis Horizontal -1","wait 1","axis Horizontal 0","axis Vertical 1");
-		Assert.True(Play.Until(()=>Play.Screen.Contains("得点"),8));
-		Play.Do("axis Vertical 0");
+		Play.Do("axis Horizontal -1","wait 1","axis Horizontal 0");
+		Play.WalkIn();
 		Assert.Equal("得点 100 | 残り 180",Play.Screen);
 		GameObject.Find("WorldDicePrefab(Clone)").GetComponent<GameScoreManager>().IncreaseScore(3);
 		Engine.Step();

@@ -68,6 +68,14 @@ static class Play
 	public static void ToRound()
 	{
 		ToMenu();
+		WalkIn();
+	}
+
+	/// <summary>
+	/// Walks ahead until the clock shows, then stands still.
+	/// </summary>
+	public static void WalkIn()
+	{
 		Do("axis Vertical 1");
 		Assert.True(Until(()=>Screen.Contains("得点"),8));
 		Do("axis Vertical 0");

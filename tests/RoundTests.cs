@@ -15,7 +15,7 @@ public class RoundTests
 	{
 		Play.ToMenu();
 		Assert.DoesNotContain("得点",Play.Screen);
-		WalkIn();
+		Play.WalkIn();
 		Assert.Equal("得点 0 | 残り 180",Play.Screen);
 		float theStart=Time.time;
 		Play.Throw(0.9f);
@@ -34,7 +34,7 @@ public class RoundTests
 		GameScoreManager theManager=Manager;
 		GameScoreProbe theProbe=GameObject.Find("Ghost(Clone)").GetComponent<GameScoreProbe>();
 		theProbe.IncreaseScore(5);
-		WalkIn();
+		Play.WalkIn();
 		Assert.StartsWith("得点 5 ",Play.Screen);
 		theProbe.IncreaseScore(5);
 		Engine.Step();
@@ -61,7 +61,7 @@ public class RoundTests
 		Play.ToMenu();
 		GameScoreManager theManager=Manager;
 		theManager.itsTimeLimit=3;
-		WalkIn();
+		Play.WalkIn();
 		float theStart=Time.time;
 		Assert.Equal("得点 0 | 残り 3",Play.Screen);
 		Assert.True(Play.Until(()=>!theManager.RefGameBusy(),4));
@@ -138,7 +138,7 @@ public class RoundTests
 	{
 		Play.ToMenu();
 		Manager.itsTimeLimit=3;
-		WalkIn();
+		Play.WalkIn();
 		Assert.True(Play.Until(()=>Play.Screen.Contains("残念"),5));
 		Assert.Equal(1,Play.SleepLevel);
 		Transform theRetry=GameObject.Find("RetryCamera(Clone)").transform;
@@ -346,7 +346,7 @@ public class RoundTests
 		Assert.True(14<theLowest);
 		Assert.Empty(Object.FindObjectsOfType(typeof(ExplosionAction)));
 		Manager.itsTimeLimit=25;
-		WalkIn();
+		Play.WalkIn();
 		float theStart=Time.time;
 		// Off to the right, away from the monument.
 		Play.Do("axis Horizontal 1","wait 1","axis Horizontal 0","axis Vertical 1","wait 2","axis Vertical 0");
@@ -416,13 +416,6 @@ public class RoundTests
 		Vector3 theSum=Vector3.zero;
 		for (int cntr=0;cntr<theTriangles.Length;cntr+=3) theSum+=Vector3.Cross(theCorners[theTriangles[cntr+1]]-theCorners[theTriangles[cntr]],theCorners[theTriangles[cntr+2]]-theCorners[theTriangles[cntr]]).normalized;
 		return theSum/(theTriangles.Length/3);
-	}
-
-	private static void WalkIn()
-	{
-		Play.Do("axis Vertical 1");
-		Assert.True(Play.Until(()=>Play.Screen.Contains("得点"),8));
-		Play.Do("axis Vertical 0");
 	}
 
 	private static List<GameObject> Enemies(Vector3 theCenter,float theRadius)
