@@ -86,6 +86,7 @@ namespace UnityEngine {
 			float length = offset.magnitude;
 			return length <= maxDistanceDelta || length == 0 ? target : current + offset / length * maxDistanceDelta;
 		}
+
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
 		public static Vector3 Cross(Vector3 a, Vector3 b) {
