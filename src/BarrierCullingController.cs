@@ -40,7 +40,7 @@ public class BarrierCullingController : MonoBehaviour
 		theCameraTransform = itsCamera.transform;
 		theHideFlag = false;
 		theRad2Deg = 57.29578f;
-		yield return new WaitForSeconds(UnityEngine.Random.Range(1, 2));
+		yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 2f));
 		while (true)
 		{
 			theViewFlag = true;

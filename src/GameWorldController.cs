@@ -231,7 +231,7 @@ public class GameWorldController : MonoBehaviour
 		// The three spawns lie 2 units from (0, 0, -80), 120 degrees apart. 1.732 is about √3, so
 		// for example (1.732, -1) has length 2.
 		UnityEngine.Object.Instantiate(itsEnemies[0]).GetComponent<EnemyMotor>().Deploy(new Vector3(1.732f, 1.2f, -81f), 210f, new Vector3(0f, 0f, -80f), 2f);
-		UnityEngine.Object.Instantiate(itsEnemies[0]).GetComponent<EnemyMotor>().Deploy(new Vector3(-1.732f, 1.2f, -81f), 290f, new Vector3(0f, 0f, -80f), 2f);
+		UnityEngine.Object.Instantiate(itsEnemies[0]).GetComponent<EnemyMotor>().Deploy(new Vector3(-1.732f, 1.2f, -81f), 330f, new Vector3(0f, 0f, -80f), 2f);
 		UnityEngine.Object.Instantiate(itsEnemies[0]).GetComponent<EnemyMotor>().Deploy(new Vector3(0f, 1.2f, -76.8f), 270f, new Vector3(0f, 0f, -80f), 3.2f);
 		UnityEngine.Object.Instantiate(itsEnemies[0]).GetComponent<EnemyMotor>().Deploy(new Vector3(3.2f, 1.2f, -80f), 0f, new Vector3(0f, 0f, -80f), 3.2f);
 		UnityEngine.Object.Instantiate(itsEnemies[0]).GetComponent<EnemyMotor>().Deploy(new Vector3(0f, 1.2f, -83.2f), 90f, new Vector3(0f, 0f, -80f), 3.2f);

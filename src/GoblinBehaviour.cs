@@ -30,7 +30,7 @@ public class GoblinBehaviour : MonoBehaviour
 	{
 		GameObject theTarget = null;
 		// Startup delay before the first look.
-		yield return new WaitForSeconds(5 + UnityEngine.Random.Range(0, 1));
+		yield return new WaitForSeconds(5 + UnityEngine.Random.Range(0f, 1f));
 		while (true)
 		{
 			while (!isEnemyInSight)

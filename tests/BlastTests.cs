@@ -140,7 +140,7 @@ public class BlastTests
 	{
 		Play.ToRound();
 		DiceAction theDice=GameObject.Find("WorldDicePrefab(Clone)").GetComponent<DiceAction>();
-		Blast(theDice.transform.position+new Vector3(0,-0.5f,-2));
+		Blast(theDice.transform.position+new Vector3(0,-0.5f,-1));
 		Engine.Step();
 		int theScore=Score;
 		int theValue=theDice.RefValue();
