@@ -400,7 +400,7 @@ public class RoundTests
 
 	private static GameScoreManager Manager { get { return GameObject.Find("WorldDicePrefab(Clone)").GetComponent<GameScoreManager>(); } }
 
-	/// <summary>From the menu into the start sensor, standing still once the clock shows.</summary>
+	/// <summary>The quad's corners in world space.</summary>
 	private static Vector3[] Corners(Transform theQuad)
 	{
 		return System.Array.ConvertAll(theQuad.GetComponent<MeshFilter>().mesh.vertices,theQuad.TransformPoint);
