@@ -214,7 +214,7 @@ public class BillboardCharacterHandler : MonoBehaviour
 	/// </summary>
 	public virtual void KnockDown()
 	{
-		var theCollider = null as BoxCollider;
+		BoxCollider theCollider = null;
 		isKnockDown = true;
 		isInSight = false;
 		itsBillboardRenderer.enabled = false;

@@ -1,6 +1,5 @@
 #pragma warning disable
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -30,7 +29,7 @@ public class DangerExplosionAction : MonoBehaviour
 			theBaseDirection = UnityEngine.Random.insideUnitCircle;
 			// Unit vector on the upper hemisphere; example base (0.6, 0) gives (0.6, 0.8, 0).
 			theForceDirection = new Vector3(theBaseDirection.x, Mathf.Sqrt(1 - theBaseDirection.magnitude * theBaseDirection.magnitude), theBaseDirection.y);
-			theRigidbody = ((GameObject)UnityEngine.Object.Instantiate(itsGrenade, transform.position, Quaternion.identity)).GetComponent<Rigidbody>();
+			theRigidbody = UnityEngine.Object.Instantiate(itsGrenade, transform.position, Quaternion.identity).GetComponent<Rigidbody>();
 			theRigidbody.transform.Translate(theForceDirection);
 			theRigidbody.isKinematic = false;
 			theRigidbody.useGravity = true;

@@ -21,11 +21,11 @@ public class FenceAction : MonoBehaviour
 		// Blasts of magnitude 1 or less do nothing. For example, magnitude 3 gives aLength 2.
 		aLength = thePower.magnitude - 1;
 		
-		if( (bool)(aLength > 0))
+		if( aLength > 0)
 		{
 			// A kinematic fence is lifted by the blast and handed to physics only if nothing lies
 			// within 0.01 below it.
-			if( (bool)itsRigidbody.isKinematic)
+			if( itsRigidbody.isKinematic)
 			{
 				itsTransform.Translate(Vector3.up * (thePower.magnitude * 0.03f), Space.World);
 				if (!itsRigidbody.SweepTest(Vector3.up *-1, out itsHit, 0.01f))

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable()]
@@ -74,7 +73,7 @@ public class GameWorldController : MonoBehaviour
 			yield return new WaitForSeconds(0.1f);
 			// The start sensor is spawned by GameReady and destroyed elsewhere. Destroying it is
 			// what starts the round. Until then this polls every 0.1 s.
-			while ((bool)itsStartSensorInstance)
+			while (itsStartSensorInstance)
 			{
 				yield return new WaitForSeconds(0.1f);
 			}
@@ -83,7 +82,7 @@ public class GameWorldController : MonoBehaviour
 			// Waits until both conditions hold: the player is within 10 units of this object and
 			// the boss has been destroyed. A destroyed UnityEngine.Object converts to false, so
 			// the boss check turns false once it is gone.
-			while (10f < Vector3.Distance(itsGamePlayerTransform.position, itsTransform.position) || (bool)itsBossInstance)
+			while (10f < Vector3.Distance(itsGamePlayerTransform.position, itsTransform.position) || itsBossInstance)
 			{
 				// Yields before checking, so the score check runs once per frame. When the score
 				// manager stops reporting busy, the round counts as lost and the goal phase is
@@ -396,15 +395,10 @@ public class GameWorldController : MonoBehaviour
 			IEnumerator enumerator = theCleanObjects.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				object current = enumerator.Current;
-				if (!(current is GameObject))
-				{
-					current = RuntimeServices.Coerce(current, typeof(GameObject));
-				}
-				theCleanObject = (GameObject)current;
+				theCleanObject = (GameObject)enumerator.Current;
 				// An element may already be destroyed, and a destroyed object converts to false,
 				// so it is skipped.
-				if ((bool)theCleanObject)
+				if (theCleanObject)
 				{
 					UnityEngine.Object.Destroy(theCleanObject);
 				}
@@ -417,13 +411,8 @@ public class GameWorldController : MonoBehaviour
 			IEnumerator enumerator2 = theCleanObjects.GetEnumerator();
 			while (enumerator2.MoveNext())
 			{
-				object current2 = enumerator2.Current;
-				if (!(current2 is GameObject))
-				{
-					current2 = RuntimeServices.Coerce(current2, typeof(GameObject));
-				}
-				theCleanObject = (GameObject)current2;
-				if ((bool)theCleanObject)
+				theCleanObject = (GameObject)enumerator2.Current;
+				if (theCleanObject)
 				{
 					UnityEngine.Object.Destroy(theCleanObject);
 				}
@@ -436,13 +425,8 @@ public class GameWorldController : MonoBehaviour
 			IEnumerator enumerator3 = theCleanObjects.GetEnumerator();
 			while (enumerator3.MoveNext())
 			{
-				object current3 = enumerator3.Current;
-				if (!(current3 is GameObject))
-				{
-					current3 = RuntimeServices.Coerce(current3, typeof(GameObject));
-				}
-				theCleanObject = (GameObject)current3;
-				if ((bool)theCleanObject)
+				theCleanObject = (GameObject)enumerator3.Current;
+				if (theCleanObject)
 				{
 					UnityEngine.Object.Destroy(theCleanObject);
 				}
@@ -453,7 +437,7 @@ public class GameWorldController : MonoBehaviour
 		while (true)
 		{
 			theCleanObject = GameObject.Find("KnockDown");
-			if ((bool)theCleanObject)
+			if (theCleanObject)
 			{
 				// Destroy only takes effect at the end of the frame, so the object would still be
 				// found by name. Renaming it first lets GameObject.Find move on to the next

@@ -31,7 +31,7 @@ public class GhostAction : MonoBehaviour
 	public virtual IEnumerator Start()
 	{
 		if(!itsCameraTransform) itsCameraTransform = Camera.main.transform;
-		if(!itsGamePlayerController) itsGamePlayerController = (GamePlayerController)((GameObject) GameObject.FindWithTag("Player")).GetComponent(typeof(GamePlayerController));
+		if(!itsGamePlayerController) itsGamePlayerController = (GamePlayerController)GameObject.FindWithTag("Player").GetComponent(typeof(GamePlayerController));
 		
 		yield return new WaitForSeconds(1);
 		itsCameraPosition = itsCameraTransform.position;

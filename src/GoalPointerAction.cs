@@ -26,7 +26,7 @@ public class GoalPointerAction : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		var itsMessage = null as Renderer;
+		Renderer itsMessage = null;
 		
 		itsMessage = transform.Find("GoalPointerMessage").GetComponent<Renderer>();
 		itsTextMaterial = itsMessage.material;

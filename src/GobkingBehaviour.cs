@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -49,7 +48,7 @@ public class GobkingBehaviour : MonoBehaviour
 				if (!theTarget)
 				{
 					isEnemyInSight = false;
-					itsEnemyMotor.SetChaseTarget((GameObject)null);
+					itsEnemyMotor.SetChaseTarget(null);
 				}
 			}
 		}

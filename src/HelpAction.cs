@@ -82,11 +82,11 @@ public class HelpAction : MonoBehaviour
 
     public virtual IEnumerator Start()
     {
-        if (!(bool) itsGamePlayer)
+        if (!itsGamePlayer)
         {
             itsGamePlayer = GameObject.FindWithTag("Player");
         }
-        if (!(bool) itsUnderGroundPlane)
+        if (!itsUnderGroundPlane)
         {
             itsUnderGroundPlane = GameObject.Find("UnderGroundPlane");
         }

@@ -24,7 +24,7 @@ public class HideOutController : MonoBehaviour
         bool theViewFlag = new bool();
         bool theHideFlag = new bool();
         float theRad2Deg = new float();
-        if (!(bool) itsCamera)
+        if (!itsCamera)
         {
             itsCamera = Camera.main;
         }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -50,7 +49,7 @@ public class HoblinBehaviour : MonoBehaviour
 				if (!theTarget)
 				{
 					isEnemyInSight = false;
-					itsEnemyMotor.SetChaseTarget((GameObject)null);
+					itsEnemyMotor.SetChaseTarget(null);
 				}
 			}
 		}

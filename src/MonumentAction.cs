@@ -15,6 +15,6 @@ public class MonumentAction : MonoBehaviour
 		if( aRate <= 0) return; 
 		
 		if(!itsMessageInstance)
-			itsMessageInstance = (GameObject) Instantiate(itsMessage, transform.position, Camera.main.transform.rotation);
+			itsMessageInstance = Instantiate(itsMessage, transform.position, Camera.main.transform.rotation);
 	}
 }

@@ -18,7 +18,7 @@ public class MonumentMessageAction : MonoBehaviour
 	{
 		itsMainCamera = Camera.main;
 		itsLightTransform = transform.Find("MonumentLight");
-		itsLight = (Light) itsLightTransform.GetComponent<Light>();
+		itsLight = itsLightTransform.GetComponent<Light>();
 		itsVersionString = itsVersionText.text;
 		// The label is anchored 0.1 above the light.
 		itsCenterPoint = itsLightTransform.position + (Vector3.up * 0.1f);

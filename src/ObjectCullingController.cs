@@ -9,9 +9,9 @@ public class ObjectCullingController : MonoBehaviour
 	private static Camera itsCamera;
 	public virtual IEnumerator Start()
 	{
-		var theTransform = null as Transform;
-		var theRenderer = null as Renderer;
-		var theCameraTransform = null as Transform;
+		Transform theTransform = null;
+		Renderer theRenderer = null;
+		Transform theCameraTransform = null;
 		var theViewFlag = false;
 		var theHideFlag = false;
 		

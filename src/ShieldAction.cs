@@ -9,13 +9,13 @@ public class ShieldAction : MonoBehaviour
 	private static Camera itsMainCamera;
 	public virtual IEnumerator Start()
 	{
-		var theTransform = null as Transform;
-		var theRendererOut = null as Renderer;
-		var theRendererIn = null as Renderer;
-		var theCameraTransform = null as Transform;
+		Transform theTransform = null;
+		Renderer theRendererOut = null;
+		Renderer theRendererIn = null;
+		Transform theCameraTransform = null;
 		var theCameraDistance = 0.0f;
 		var theIndex = 0;
-		var theSeal = null as GameObject;
+		GameObject theSeal = null;
 		var theAlpha = 0.0f;
 		var theColor = new Color();
 		
@@ -29,7 +29,7 @@ public class ShieldAction : MonoBehaviour
 		// 7, as children of the dome.
 		for(theIndex = 0; theIndex < 5; theIndex++)
 		{
-			theSeal = (GameObject) Instantiate(itsSeal, new Vector3(0, 7, 28) , Quaternion.identity);
+			theSeal = Instantiate(itsSeal, new Vector3(0, 7, 28) , Quaternion.identity);
 			theSeal.transform.parent = theTransform;
 			theSeal.transform.RotateAround(Vector3.zero, Vector3.up, theIndex * 72);
 		}

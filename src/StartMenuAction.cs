@@ -21,7 +21,7 @@ public class StartMenuAction : MonoBehaviour
 		GameObject		itsHelpCameraInstance=null;
 
 		if (!itsGamePlayer) itsGamePlayer=GameObject.FindWithTag("Player");
-		itsGoalPointerInstance=(GameObject)Instantiate(itsGoalPointer);
+		itsGoalPointerInstance=Instantiate(itsGoalPointer);
 		itsGuiMatrix=ScreenManager.GetGuiMatrix(Vector2.zero,1,0);
 
 		itsMode=0;
@@ -39,7 +39,7 @@ public class StartMenuAction : MonoBehaviour
 
 			if (itsMode==2)
 			{
-				itsHelpCameraInstance=(GameObject)Instantiate(itsHelpCamera);
+				itsHelpCameraInstance=Instantiate(itsHelpCamera);
 				while (-0.29f<itsHelpCameraInstance.transform.position.y) yield return new WaitForSeconds(0.1f);
 				while (itsHelpCameraInstance.transform.position.y<-0.28f) yield return new WaitForSeconds(0.1f);
 				while (itsHelpCameraInstance) yield return new WaitForSeconds(0.1f);

@@ -37,7 +37,7 @@ public class StartupScreenAction : MonoBehaviour
 
 		yield return new WaitForSeconds(.1f);
 
-		theGameController=(GameObject)Instantiate(itsGameController);
+		theGameController=Instantiate(itsGameController);
 
 		yield return new WaitForSeconds(.1f);
 

@@ -17,35 +17,35 @@ public class StaticBarrierMaker : MonoBehaviour
 
 		// Each pair of stones sits 1.57 either side of an axis at 60.5 from the origin. The
 		// heights differ per stone.
-		theObjectInstance=(GameObject)Instantiate(itsMarkerStone,new Vector3(-1.57f,0.16f,60.5f),Quaternion.identity);
+		theObjectInstance=Instantiate(itsMarkerStone,new Vector3(-1.57f,0.16f,60.5f),Quaternion.identity);
 		theObjectInstance.transform.parent=theTransform;
 		theObjectInstance.name="MarkerStoneNw";
 		
-		theObjectInstance=(GameObject)Instantiate(itsMarkerStone,new Vector3(1.57f,0.15f,60.5f),Quaternion.identity);
+		theObjectInstance=Instantiate(itsMarkerStone,new Vector3(1.57f,0.15f,60.5f),Quaternion.identity);
 		theObjectInstance.transform.parent=theTransform;
 		theObjectInstance.name="MarkerStoneNe";
 		
-		theObjectInstance=(GameObject)Instantiate(itsMarkerStone,new Vector3(60.5f,0.24f,1.57f),Quaternion.identity);
+		theObjectInstance=Instantiate(itsMarkerStone,new Vector3(60.5f,0.24f,1.57f),Quaternion.identity);
 		theObjectInstance.transform.parent=theTransform;
 		theObjectInstance.name="MarkerStoneEn";
 		
-		theObjectInstance=(GameObject)Instantiate(itsMarkerStone,new Vector3(60.5f,0.24f,-1.57f),Quaternion.identity);
+		theObjectInstance=Instantiate(itsMarkerStone,new Vector3(60.5f,0.24f,-1.57f),Quaternion.identity);
 		theObjectInstance.transform.parent=theTransform;
 		theObjectInstance.name="MarkerStoneEs";
 		
-		theObjectInstance=(GameObject)Instantiate(itsMarkerStone,new Vector3(1.57f,0.36f,-60.5f),Quaternion.identity);
+		theObjectInstance=Instantiate(itsMarkerStone,new Vector3(1.57f,0.36f,-60.5f),Quaternion.identity);
 		theObjectInstance.transform.parent=theTransform;
 		theObjectInstance.name="MarkerStoneSe";
 		
-		theObjectInstance=(GameObject)Instantiate(itsMarkerStone,new Vector3(-1.57f,0.28f,-60.5f),Quaternion.identity);
+		theObjectInstance=Instantiate(itsMarkerStone,new Vector3(-1.57f,0.28f,-60.5f),Quaternion.identity);
 		theObjectInstance.transform.parent=theTransform;
 		theObjectInstance.name="MarkerStoneSw";
 		
-		theObjectInstance=(GameObject)Instantiate(itsMarkerStone,new Vector3(-60.5f,0.11f,-1.57f),Quaternion.identity);
+		theObjectInstance=Instantiate(itsMarkerStone,new Vector3(-60.5f,0.11f,-1.57f),Quaternion.identity);
 		theObjectInstance.transform.parent=theTransform;
 		theObjectInstance.name="MarkerStoneWs";
 		
-		theObjectInstance=(GameObject)Instantiate(itsMarkerStone,new Vector3(-60.5f,0.14f,1.57f),Quaternion.identity);
+		theObjectInstance=Instantiate(itsMarkerStone,new Vector3(-60.5f,0.14f,1.57f),Quaternion.identity);
 		theObjectInstance.transform.parent=theTransform;
 		theObjectInstance.name="MarkerStoneWn";
 
@@ -54,12 +54,12 @@ public class StaticBarrierMaker : MonoBehaviour
 		// 0.5001, so the two blocks never share the same position or height.
 		for (int cntr=0;cntr<360;cntr++)
 		{
-			theObjectInstance=(GameObject)Instantiate(itsBarrierBlock,new Vector3(0,0.4999f,120),Quaternion.identity);
+			theObjectInstance=Instantiate(itsBarrierBlock,new Vector3(0,0.4999f,120),Quaternion.identity);
 			theObjectInstance.transform.RotateAround(Vector3.zero,Vector3.up,cntr-.25f);
 			theObjectInstance.transform.parent=theTransform;
 			theObjectInstance.name="BarrierBlockA"+cntr.ToString("D3");
 
-			theObjectInstance=(GameObject)Instantiate(itsBarrierBlock,new Vector3(0,0.5001f,120),Quaternion.identity);
+			theObjectInstance=Instantiate(itsBarrierBlock,new Vector3(0,0.5001f,120),Quaternion.identity);
 			theObjectInstance.transform.RotateAround(Vector3.zero,Vector3.up,cntr+.25f);
 			theObjectInstance.transform.parent=theTransform;
 			theObjectInstance.name="BarrierBlockB"+cntr.ToString("D3");
@@ -70,23 +70,23 @@ public class StaticBarrierMaker : MonoBehaviour
 		// the marker stones stand.
 		for (int cntr=1;cntr<60;cntr++)
 		{
-			theObjectInstance=(GameObject)Instantiate(itsBarrierPost,new Vector3(0,1,60),Quaternion.identity);
+			theObjectInstance=Instantiate(itsBarrierPost,new Vector3(0,1,60),Quaternion.identity);
 			theObjectInstance.transform.RotateAround(Vector3.zero,Vector3.up,cntr*1.5f);
 			theObjectInstance.transform.parent=theTransform;
 			theObjectInstance.name="BarrierPostA"+cntr.ToString("D3");
 
-			theObjectInstance=(GameObject)Instantiate(itsBarrierPost,new Vector3(0,1,60),Quaternion.identity);
+			theObjectInstance=Instantiate(itsBarrierPost,new Vector3(0,1,60),Quaternion.identity);
 			// Sets B, C and D repeat set A, rotated by 90°, 180° and 270°.
 			theObjectInstance.transform.RotateAround(Vector3.zero,Vector3.up,cntr*1.5f+90);
 			theObjectInstance.transform.parent=theTransform;
 			theObjectInstance.name="BarrierPostB"+cntr.ToString("D3");
 
-			theObjectInstance=(GameObject)Instantiate(itsBarrierPost,new Vector3(0,1,60),Quaternion.identity);
+			theObjectInstance=Instantiate(itsBarrierPost,new Vector3(0,1,60),Quaternion.identity);
 			theObjectInstance.transform.RotateAround(Vector3.zero,Vector3.up,cntr*1.5f+180);
 			theObjectInstance.transform.parent=theTransform;
 			theObjectInstance.name="BarrierPostC"+cntr.ToString("D3");
 
-			theObjectInstance=(GameObject)Instantiate(itsBarrierPost,new Vector3(0,1,60),Quaternion.identity);
+			theObjectInstance=Instantiate(itsBarrierPost,new Vector3(0,1,60),Quaternion.identity);
 			theObjectInstance.transform.RotateAround(Vector3.zero,Vector3.up,cntr*1.5f+270);
 			theObjectInstance.transform.parent=theTransform;
 			theObjectInstance.name="BarrierPostD"+cntr.ToString("D3");
