@@ -26,8 +26,7 @@ public class BallAction : MonoBehaviour {
 		// One frame passes so the stop applies before the upward impulse.
 		yield return null;
 		itsRigidbody.AddForce(Vector3.up * 5.5f, ForceMode.Impulse);
-		float instantiationDelay = 0.1f;
-		yield return new WaitForSeconds(instantiationDelay);
+		yield return new WaitForSeconds(0.1f);
 		while (0 < itsRigidbody.velocity.y) yield return new WaitForSeconds(0.1f);
 		Instantiate(itsBallExplosion, itsTransform.position, Quaternion.identity);
 		Destroy(gameObject);

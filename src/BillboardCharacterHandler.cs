@@ -92,7 +92,6 @@ public class BillboardCharacterHandler : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		BillboardCharacterHandler self_ = this;
 		var halfHorizontalFov = 0f;
 		if (!itsCamera) {
 			itsCamera = Camera.main;
@@ -111,7 +110,7 @@ public class BillboardCharacterHandler : MonoBehaviour
 		itsViewTestA = itsViewTestAs * itsBillboardSize;
 		itsViewTestB = itsViewTestBs;
 		itsViewTestC = Mathf.Min(itsViewTestCs * itsBillboardSize, itsCamera.farClipPlane);
-		StartCoroutine(self_.StepSequence());
+		StartCoroutine(StepSequence());
 	}
 	
 	private IEnumerator StepSequence()
@@ -233,12 +232,11 @@ public class BillboardCharacterHandler : MonoBehaviour
 	
 	public virtual void StandUp()
 	{
-		BillboardCharacterHandler self_ = this;
 		if (itsKnockDown) {
 			Destroy(itsKnockDown);
 		}
 		isKnockDown = false;
-		StartCoroutine(self_.StepSequence());
+		StartCoroutine(StepSequence());
 	}
 	
 	public virtual void HideOut(bool theValue)

@@ -40,8 +40,7 @@ public class GameWorldController : MonoBehaviour
 		itsTransform = transform;
 		// MonolithMotor must be on this same GameObject. GameGoal, GameClear and GameFail all use
 		// it.
-		object obj = GetComponent(typeof(MonolithMotor));
-		itsMonolithMotor = (MonolithMotor)obj;
+		itsMonolithMotor = (MonolithMotor)GetComponent(typeof(MonolithMotor));
 	}
 
 	public IEnumerator Start()
@@ -53,8 +52,7 @@ public class GameWorldController : MonoBehaviour
 		// cached for all rounds.
 		itsGamePlayer = GameObject.FindWithTag("Player");
 		itsGamePlayerTransform = itsGamePlayer.transform;
-		object obj = itsGamePlayer.GetComponent(typeof(GamePlayerController));
-		itsGamePlayerController = (GamePlayerController)obj;
+		itsGamePlayerController = (GamePlayerController)itsGamePlayer.GetComponent(typeof(GamePlayerController));
 		// The steps must stay in this order: setup, wake, start sensor, play, goal, transition,
 		// reset. GameReset destroys what GameSetup created, and GameSetup replaces itsScoreManager
 		// each round.
@@ -212,18 +210,12 @@ public class GameWorldController : MonoBehaviour
 		UnityEngine.Object.Instantiate(itsEnemies[3]).GetComponent<EnemyMotor>().Deploy(new Vector3(0f, 2.5f, 120f), 90f, new Vector3(-0.1f, 0f, -0.1f), 120.1f);
 		for (i = 0; i < 4; i++)
 		{
-			GameObject original = itsBarriers[0];
-			Vector3 position = new Vector3(0f, 1.5f, -61f);
-			Quaternion rotation = Quaternion.Euler(10f, 0f, 0f);
-			GameObject theBarrier = UnityEngine.Object.Instantiate(original, position, rotation);
+			GameObject theBarrier = UnityEngine.Object.Instantiate(itsBarriers[0], new Vector3(0f, 1.5f, -61f), Quaternion.Euler(10f, 0f, 0f));
 			Transform theBarrierTransform = theBarrier.transform;
-			Vector3 zero = Vector3.zero;
-			Vector3 up = Vector3.up;
 			// Each barrier starts at (0, 1.5, -61) and is rotated about the world Y axis through
 			// the origin. With i = 0..3 the angles are 180, 270, 360 and 450 degrees. This gives
 			// four barriers 61 units from the centre, 90 degrees apart.
-			float num = i * 90 + 180;
-			theBarrierTransform.RotateAround(zero, up, num);
+			theBarrierTransform.RotateAround(Vector3.zero, Vector3.up, i * 90 + 180);
 		}
 		UnityEngine.Object.Instantiate(itsBarriers[1], new Vector3(0f, 1.2f, -80f), Quaternion.identity);
 		UnityEngine.Object.Instantiate(itsEnemies[0]).GetComponent<EnemyMotor>().Deploy(new Vector3(0f, 1.2f, -78f), 90f, new Vector3(0f, 0f, -80f), 2f);

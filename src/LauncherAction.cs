@@ -52,9 +52,8 @@ public class LauncherAction : MonoBehaviour {
 		if (isEnable && !isMouseDown && Input.GetButtonDown("SwitchHand") && !Input.GetButtonDown("Void")) {
 			// Negating local x mirrors the launcher to the other hand; blocked while a grenade is
 			// being held.
-			var theHorizontalFlipCoefficient = itsTransform.localPosition.x * -1;
 			var thePosition = itsTransform.localPosition;
-			thePosition.x = theHorizontalFlipCoefficient;
+			thePosition.x *= -1;
 			itsTransform.localPosition = thePosition;
 		}
 	}

@@ -20,7 +20,6 @@ public class PlaneToPanel : MonoBehaviour
 	
 	public virtual void Awake()
 	{
-		PlaneToPanel self_ = this;
 		MeshCollider itsCollider;
 		var itsVertices = new Vector3[] {new Vector3(5, itsThickness / 2, -5), new Vector3(-5, itsThickness / 2, -5), new Vector3(5, itsThickness / 2, 5), new Vector3(-5, itsThickness / 2, 5), new Vector3(5, -itsThickness / 2, -5), new Vector3(-5, -itsThickness / 2, -5), new Vector3(5, -itsThickness / 2, 5), new Vector3(-5, -itsThickness / 2, 5)};
 		// Top face uses vertices 0–3 and bottom face 4–7; the four side faces follow.
@@ -34,7 +33,7 @@ public class PlaneToPanel : MonoBehaviour
 		itsMesh.RecalculateNormals();
 		// Tangents are set after RecalculateNormals, all pointing along -x with w -1.
 		itsMesh.tangents = itsTangent;
-		self_.SetupUV();
+		SetupUV();
 		itsCollider = (MeshCollider)GetComponent(typeof(MeshCollider));
 		// A disabled collider is enabled briefly so the mesh assignment is applied, then restored
 		// to its disabled state.
@@ -52,10 +51,9 @@ public class PlaneToPanel : MonoBehaviour
 	
 	public virtual void SetUV(Rect theRect, int theDirection)
 	{
-		PlaneToPanel self_ = this;
 		itsUvRect = theRect;
 		itsUvDirection = theDirection;
-		self_.SetupUV();
+		SetupUV();
 	}
 	
 	private void SetupUV()

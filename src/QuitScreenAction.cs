@@ -56,13 +56,10 @@ public class QuitScreenAction : MonoBehaviour
 			if (itsTransform.position.y < 2.23f) {
 				GetComponent<AudioSource>().Play();
 				
-				float theY;
-				theY = 2.23f;
-				Vector3 theP;
-				theP = itsTransform.position;
-				theP.y = theY;
-				Vector3 theTP;
-				itsTransform.position = theTP = theP;
+				Vector3 thePosition;
+				thePosition = itsTransform.position;
+				thePosition.y = 2.23f;
+				itsTransform.position = thePosition;
 				
 				itsPhase = 2;
 				

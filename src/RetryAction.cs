@@ -53,20 +53,16 @@ public class RetryAction : MonoBehaviour
 		
 		itsFailAlpha = 0.0f;
 		
-		Color theC;
-		theC = itsFailStyle.normal.textColor;
-		float theA;
-		theA = itsFailAlpha;
-		theC.a = theA;
-		Color theTC;
-		itsFailStyle.normal.textColor = theTC = theC;
+		Color theColor;
+		theColor = itsFailStyle.normal.textColor;
+		theColor.a = itsFailAlpha;
+		itsFailStyle.normal.textColor = theColor;
 		
 		itsRestartAlpha = 0.0f;
 		
-		theA = itsRestartAlpha;
-		theC = itsRestartStyle.normal.textColor;
-		theC.a = theA;
-		itsRestartStyle.normal.textColor = theTC = theC;
+		theColor = itsRestartStyle.normal.textColor;
+		theColor.a = itsRestartAlpha;
+		itsRestartStyle.normal.textColor = theColor;
 		
 		itsRestartFlag = false;
 		
@@ -221,9 +217,7 @@ public class RetryAction : MonoBehaviour
 		itsTransform.Rotate(Vector3.right * -itsSpeedT * Time.deltaTime);
 		itsTransform.Rotate(Vector3.up * itsSpeedR * Time.deltaTime, Space.World);
 		
-		float theA;
-		Color theC;
-		Color theTC;
+		Color theColor;
 		
 		// Fail caption fades in over 0.5 s in phases 0-3, restart caption over 0.2 s in phases
 		// 4-5; from phase 6 both fade out at 1.5 per second.
@@ -231,20 +225,18 @@ public class RetryAction : MonoBehaviour
 			if (itsFailAlpha < 1.0f) {
 				itsFailAlpha = Mathf.Min(itsFailAlpha + 2.0f * Time.deltaTime, 1.0f);
 				
-				theA = itsFailAlpha;
-				theC = itsFailStyle.normal.textColor;
-				theC.a = theA;
-				itsFailStyle.normal.textColor = theTC = theC;
+				theColor = itsFailStyle.normal.textColor;
+				theColor.a = itsFailAlpha;
+				itsFailStyle.normal.textColor = theColor;
 			}
 		}
 		else if (itsPhase<6) {
 			if (itsRestartAlpha < 1.0f) {
 				itsRestartAlpha = Mathf.Min(itsRestartAlpha + 5.0f * Time.deltaTime, 1.0f);
 				
-				theA = itsRestartAlpha;
-				theC = itsRestartStyle.normal.textColor;
-				theC.a = theA;
-				itsRestartStyle.normal.textColor = theTC = theC;
+				theColor = itsRestartStyle.normal.textColor;
+				theColor.a = itsRestartAlpha;
+				itsRestartStyle.normal.textColor = theColor;
 				
 				// Fires once, when the restart caption passes half opacity.
 				if (!itsRestartFlag && itsRestartAlpha > 0.5f) {
@@ -260,19 +252,17 @@ public class RetryAction : MonoBehaviour
 			if (itsFailAlpha > 0.0f) {
 				itsFailAlpha = Mathf.Max(itsFailAlpha - 1.5f * Time.deltaTime, 0.0f);
 				
-				theA = itsFailAlpha;
-				theC = itsFailStyle.normal.textColor;
-				theC.a = theA;
-				itsFailStyle.normal.textColor = theTC = theC;
+				theColor = itsFailStyle.normal.textColor;
+				theColor.a = itsFailAlpha;
+				itsFailStyle.normal.textColor = theColor;
 			}
 			
 			if (itsRestartAlpha > 0.0f) {
 				itsRestartAlpha = Mathf.Max(itsRestartAlpha - 1.5f * Time.deltaTime, 0.0f);
 				
-				theA = itsRestartAlpha;
-				theC = itsRestartStyle.normal.textColor;
-				theC.a = theA;
-				itsRestartStyle.normal.textColor = theTC = theC;
+				theColor = itsRestartStyle.normal.textColor;
+				theColor.a = itsRestartAlpha;
+				itsRestartStyle.normal.textColor = theColor;
 			}
 		}
 	}

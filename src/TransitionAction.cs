@@ -39,14 +39,12 @@ public class TransitionAction : MonoBehaviour
 		// Captions start fully transparent; Awake writes alpha into the shared GUIStyle colors so
 		// the first OnGUI draws nothing.
 		itsGoalAlpha = 0;
-		var goalAlpha = itsGoalAlpha;
 		var goalColor = itsGoalStyle.normal.textColor;
-		goalColor.a = goalAlpha;
+		goalColor.a = itsGoalAlpha;
 		itsGoalStyle.normal.textColor = goalColor;
 		itsRestartAlpha = 0;
-		var restartAlpha = itsRestartAlpha;
 		var restartColor = itsRestartStyle.normal.textColor;
-		restartColor.a = restartAlpha;
+		restartColor.a = itsRestartAlpha;
 		itsRestartStyle.normal.textColor = restartColor;
 		itsRestartFlag = false;
 	}
@@ -195,9 +193,8 @@ public class TransitionAction : MonoBehaviour
 					break;
 				}
 				itsGoalAlpha = Mathf.Min(itsGoalAlpha + 2 * Time.deltaTime, 1);
-				var goalAlpha = itsGoalAlpha;
 				var goalColor = itsGoalStyle.normal.textColor;
-				goalColor.a = goalAlpha;
+				goalColor.a = itsGoalAlpha;
 				itsGoalStyle.normal.textColor = goalColor;
 				break;
 			case 1:
@@ -210,9 +207,8 @@ public class TransitionAction : MonoBehaviour
 					break;
 				}
 				itsRestartAlpha = Mathf.Min(itsRestartAlpha + 5 * Time.deltaTime, 1);
-				var restartAlpha = itsRestartAlpha;
 				var restartColor = itsRestartStyle.normal.textColor;
-				restartColor.a = restartAlpha;
+				restartColor.a = itsRestartAlpha;
 				itsRestartStyle.normal.textColor = restartColor;
 				if (!itsRestartFlag && 0.5f < itsRestartAlpha) {
 					itsRestartFlag = true;
@@ -223,14 +219,12 @@ public class TransitionAction : MonoBehaviour
 				// From phase 2 on both captions fade by height: the goal caption is full at 35000
 				// and gone at 25000, the restart caption full at 45000 and gone at 35000.
 				itsGoalAlpha = Mathf.Clamp((itsTransform.position.y - 25000) / 10000, 0, 1);
-				var heightGoalAlpha = itsGoalAlpha;
 				var heightGoalColor = itsGoalStyle.normal.textColor;
-				heightGoalColor.a = heightGoalAlpha;
+				heightGoalColor.a = itsGoalAlpha;
 				itsGoalStyle.normal.textColor = heightGoalColor;
 				itsRestartAlpha = Mathf.Clamp((itsTransform.position.y - 35000) / 10000, 0, 1);
-				var heightRestartAlpha = itsRestartAlpha;
 				var heightRestartColor = itsRestartStyle.normal.textColor;
-				heightRestartColor.a = heightRestartAlpha;
+				heightRestartColor.a = itsRestartAlpha;
 				itsRestartStyle.normal.textColor = heightRestartColor;
 				break;
 		}
@@ -244,13 +238,9 @@ public class TransitionAction : MonoBehaviour
 			if (itsTransform.position.y > 25000) {
 				useGUILayout = false;
 				GUI.matrix = itsGuiMatrix;
-				const string goalText = "ゴール到達";
-				var goalRect = new Rect(0, 50, 800, 100);
-				GUI.Label(goalRect, goalText, itsGoalStyle);
+				GUI.Label(new Rect(0, 50, 800, 100), "ゴール到達", itsGoalStyle);
 				if (itsPhase == 1) {
-					const string restartText = "再開します";
-					var restartRect = new Rect(0, 150, 800, 100);
-					GUI.Label(restartRect, restartText, itsRestartStyle);
+					GUI.Label(new Rect(0, 150, 800, 100), "再開します", itsRestartStyle);
 				}
 			}
 		}
