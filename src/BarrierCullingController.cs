@@ -29,7 +29,6 @@ public class BarrierCullingController : MonoBehaviour
 		var theHideAngle = default(float);
 		var theViewFlag = default(bool);
 		var theHideFlag = default(bool);
-		var theRad2Deg = default(float);
 		if (!itsCamera)
 		{
 			itsCamera = Camera.main;
@@ -38,7 +37,6 @@ public class BarrierCullingController : MonoBehaviour
 		theRenderer = (Renderer)GetComponent(typeof(Renderer));
 		theCameraTransform = itsCamera.transform;
 		theHideFlag = false;
-		theRad2Deg = 57.29578f;
 		yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 2f));
 		while (true)
 		{
@@ -52,7 +50,7 @@ public class BarrierCullingController : MonoBehaviour
 				if (5 * 5 < theCameraPointR)
 				{
 					theCurrentPoint = new Vector2(theTransform.position.x, theTransform.position.z);
-					theHideAngle = Mathf.Asin(15 / theCameraPointR) * theRad2Deg;
+					theHideAngle = Mathf.Asin(15 / theCameraPointR) * Mathf.Rad2Deg;
 					if (90 - theHideAngle < Vector2.Angle(theCameraPoint, theCurrentPoint))
 					{
 						theViewFlag = theHideAngle < Vector2.Angle(theCameraPoint - theCurrentPoint, theCameraPoint);

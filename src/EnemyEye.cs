@@ -22,14 +22,11 @@ public class EnemyEye : MonoBehaviour
 
 	private float itsSightDifference;
 
-	private float itsDeg2Rad;
-
 	public virtual void Awake()
 	{
 		itsTransform = transform;
 		// Computed once; later changes to either sight are ignored.
 		itsSightDifference = itsFrontSight - itsRearSight;
-		itsDeg2Rad = 0.017453292f;
 	}
 
 	public virtual void Start()
@@ -60,7 +57,7 @@ public class EnemyEye : MonoBehaviour
 			{
 				// Example: front 10, rear 4 at 90 degrees gives 3, so sight reaches 7 units;
 				// straight behind it is 4.
-				theSightRange = (Mathf.Cos(Vector3.Angle(theOffset, itsTransform.forward) * itsDeg2Rad) + 1) / 2 * itsSightDifference;
+				theSightRange = (Mathf.Cos(Vector3.Angle(theOffset, itsTransform.forward) * Mathf.Deg2Rad) + 1) / 2 * itsSightDifference;
 				if (theDistance < theSightRange)
 				{
 					theResult = itsTarget;

@@ -23,7 +23,6 @@ public class HideOutController : MonoBehaviour
         float theHideAngle = new float();
         bool theViewFlag = new bool();
         bool theHideFlag = new bool();
-        float theRad2Deg = new float();
         if (!itsCamera)
         {
             itsCamera = Camera.main;
@@ -32,8 +31,6 @@ public class HideOutController : MonoBehaviour
         theBillboard = (BillboardCharacterHandler) GetComponent(typeof(BillboardCharacterHandler));
         theCameraTransform = itsCamera.transform;
         theHideFlag = false;
-        // Equals Mathf.Rad2Deg.
-        theRad2Deg = 57.29578f;
         // Random start delay staggers many characters so they do not all check on the same frame.
         yield return new WaitForSeconds(Random.Range(0.5f, 1f));
 
@@ -47,7 +44,7 @@ public class HideOutController : MonoBehaviour
                 theCurrentPoint = new Vector2(theTransform.position.x, theTransform.position.z);
                 // Tangent angle from the camera to the radius 18 circle; e.g. at radius 36,
                 // asin(0.5) = 30 degrees.
-                theHideAngle = Mathf.Asin(18 / theCameraPointR) * theRad2Deg;
+                theHideAngle = Mathf.Asin(18 / theCameraPointR) * Mathf.Rad2Deg;
                 // Points within 90 minus the hide angle of the camera direction, as seen from the
                 // origin, stay visible; beyond that, visible only if outside the occluded cone.
                 if (!(90 - theHideAngle >= Vector2.Angle(theCameraPoint, theCurrentPoint)))

@@ -61,9 +61,9 @@ public class RectShadowProjectorController : MonoBehaviour
 			if (thD < itsViewRange && thD > itsCloseRange) {
 				thA = Vector2.Angle(theV2, Vector2.up);
 				
-				// Adds the projector's angular half-size to a 37.589° limit; 57.29578 converts
-				// radians to degrees. Size 1 at distance 10 widens it by about 5.7°.
-				if (thA < 37.589f + Mathf.Atan(itsProjectorSize / thD) * 57.29578f) {
+				// Adds the projector's angular half-size to a 37.589° limit. Size 1 at distance 10
+				// widens it by about 5.7°.
+				if (thA < 37.589f + Mathf.Atan(itsProjectorSize / thD) * Mathf.Rad2Deg) {
 					theFlag = true;
 					
 					// Projects straight down, with roll taken from the parent's yaw: yaw 30 gives

@@ -65,7 +65,7 @@ public class ShadowProjectorController : MonoBehaviour
 				
 				// Visible within 37.589° of camera forward, widened by the projector's angular
 				// half-size.
-				if (thA < 37.589f + Mathf.Atan(itsProjectorSize / thD) * 57.29578f) {
+				if (thA < 37.589f + Mathf.Atan(itsProjectorSize / thD) * Mathf.Rad2Deg) {
 					theFlag = true;
 					
 					itsTransform.eulerAngles = itsWorldAngle;
