@@ -186,12 +186,12 @@ public class BillboardCharacterHandler : MonoBehaviour
 		}
 	}
 	
-	public virtual void CheckGround(float theBaseHight)
+	public virtual void CheckGround(float theBaseHeight)
 	{
 		Collider[] colliders;
 		float groundHeight;
 		Vector3 position;
-		groundHeight = theBaseHight;
+		groundHeight = theBaseHeight;
 		colliders = Physics.OverlapSphere(new Vector3(itsTransform.position.x, 0, itsTransform.position.z), 0.5f * itsBillboardSize);
 		if (colliders != null) {
 			foreach (Collider c in colliders) {

@@ -16,7 +16,7 @@ public class FenceAction : MonoBehaviour
 	public virtual void OnExplosion(Vector3 thePower)
 	{
 		var aLength = 0.0f;
-		var itsHit = new RaycastHit();
+		var theHit = new RaycastHit();
 		
 		// Blasts of magnitude 1 or less do nothing. For example, magnitude 3 gives aLength 2.
 		aLength = thePower.magnitude - 1;
@@ -28,7 +28,7 @@ public class FenceAction : MonoBehaviour
 			if( itsRigidbody.isKinematic)
 			{
 				itsTransform.Translate(Vector3.up * (thePower.magnitude * 0.03f), Space.World);
-				if (!itsRigidbody.SweepTest(Vector3.up *-1, out itsHit, 0.01f))
+				if (!itsRigidbody.SweepTest(Vector3.up *-1, out theHit, 0.01f))
 				{
 					itsRigidbody.useGravity = true;
 					itsRigidbody.isKinematic = false;

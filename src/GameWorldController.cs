@@ -131,65 +131,65 @@ public class GameWorldController : MonoBehaviour
 	/// </summary>
 	private bool GoalTest()
 	{
-		RaycastHit hitInfo2 = default(RaycastHit);
-		bool result = default(bool);
-		result = true;
-		if (Physics.Raycast(Camera.main.ViewportPointToRay(new Vector3(0f, 0f, 0f)), out hitInfo2, 2f))
+		RaycastHit theHit = default(RaycastHit);
+		bool theResult = default(bool);
+		theResult = true;
+		if (Physics.Raycast(Camera.main.ViewportPointToRay(new Vector3(0f, 0f, 0f)), out theHit, 2f))
 		{
-			if (hitInfo2.transform.tag != "Monolith")
+			if (theHit.transform.tag != "Monolith")
 			{
-				result = false;
+				theResult = false;
 			}
 		}
 		else
 		{
-			result = false;
+			theResult = false;
 		}
-		if (Physics.Raycast(Camera.main.ViewportPointToRay(new Vector3(0f, 1f, 0f)), out hitInfo2, 2f))
+		if (Physics.Raycast(Camera.main.ViewportPointToRay(new Vector3(0f, 1f, 0f)), out theHit, 2f))
 		{
-			if (hitInfo2.transform.tag != "Monolith")
+			if (theHit.transform.tag != "Monolith")
 			{
-				result = false;
+				theResult = false;
 			}
 		}
 		else
 		{
-			result = false;
+			theResult = false;
 		}
-		if (Physics.Raycast(Camera.main.ViewportPointToRay(new Vector3(1f, 0f, 0f)), out hitInfo2, 2f))
+		if (Physics.Raycast(Camera.main.ViewportPointToRay(new Vector3(1f, 0f, 0f)), out theHit, 2f))
 		{
-			if (hitInfo2.transform.tag != "Monolith")
+			if (theHit.transform.tag != "Monolith")
 			{
-				result = false;
+				theResult = false;
 			}
 		}
 		else
 		{
-			result = false;
+			theResult = false;
 		}
-		if (Physics.Raycast(Camera.main.ViewportPointToRay(new Vector3(1f, 1f, 0f)), out hitInfo2, 2f))
+		if (Physics.Raycast(Camera.main.ViewportPointToRay(new Vector3(1f, 1f, 0f)), out theHit, 2f))
 		{
-			if (hitInfo2.transform.tag != "Monolith")
+			if (theHit.transform.tag != "Monolith")
 			{
-				result = false;
+				theResult = false;
 			}
 		}
 		else
 		{
-			result = false;
+			theResult = false;
 		}
-		if (Physics.Raycast(Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f)), out hitInfo2, 2f))
+		if (Physics.Raycast(Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f)), out theHit, 2f))
 		{
-			if (hitInfo2.transform.tag != "Monolith")
+			if (theHit.transform.tag != "Monolith")
 			{
-				result = false;
+				theResult = false;
 			}
 		}
 		else
 		{
-			result = false;
+			theResult = false;
 		}
-		return result;
+		return theResult;
 	}
 
 	private void GameSetup()

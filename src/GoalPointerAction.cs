@@ -26,10 +26,10 @@ public class GoalPointerAction : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		Renderer itsMessage = null;
+		Renderer theMessage = null;
 		
-		itsMessage = transform.Find("GoalPointerMessage").GetComponent<Renderer>();
-		itsTextMaterial = itsMessage.material;
+		theMessage = transform.Find("GoalPointerMessage").GetComponent<Renderer>();
+		itsTextMaterial = theMessage.material;
 		
 		{
 			var aColor = this.itsTextMaterial.color;
@@ -40,7 +40,7 @@ public class GoalPointerAction : MonoBehaviour
 		// The renderers are enabled only after both alphas are 0, so the pointer first shows
 		// transparent.
 		GetComponent<Renderer>().enabled = true;
-		itsMessage.enabled = true;
+		theMessage.enabled = true;
 	}
 	
 	public virtual void Update()

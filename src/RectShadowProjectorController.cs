@@ -43,8 +43,8 @@ public class RectShadowProjectorController : MonoBehaviour
 	{
 		Vector3 theV;
 		Vector2 theV2;
-		float thD;
-		float thA;
+		float theDistance;
+		float theAngle;
 		
 		bool theFlag;
 		
@@ -56,14 +56,14 @@ public class RectShadowProjectorController : MonoBehaviour
 			theV = itsCameraTransform.InverseTransformPoint(itsTransform.position);
 			
 			theV2 = new Vector2(theV.x, theV.z);
-			thD = theV2.magnitude;
+			theDistance = theV2.magnitude;
 			
-			if (thD < itsViewRange && thD > itsCloseRange) {
-				thA = Vector2.Angle(theV2, Vector2.up);
+			if (theDistance < itsViewRange && theDistance > itsCloseRange) {
+				theAngle = Vector2.Angle(theV2, Vector2.up);
 				
 				// Adds the projector's angular half-size to a 37.589° limit. Size 1 at distance 10
 				// widens it by about 5.7°.
-				if (thA < 37.589f + Mathf.Atan(itsProjectorSize / thD) * Mathf.Rad2Deg) {
+				if (theAngle < 37.589f + Mathf.Atan(itsProjectorSize / theDistance) * Mathf.Rad2Deg) {
 					theFlag = true;
 					
 					// Projects straight down, with roll taken from the parent's yaw: yaw 30 gives

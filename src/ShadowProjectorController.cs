@@ -47,8 +47,8 @@ public class ShadowProjectorController : MonoBehaviour
 	{
 		Vector3 theV;
 		Vector2 theV2;
-		float thD;
-		float thA;
+		float theDistance;
+		float theAngle;
 		
 		bool theFlag;
 		
@@ -58,14 +58,14 @@ public class ShadowProjectorController : MonoBehaviour
 			theV = itsCameraTransform.InverseTransformPoint(itsTransform.position);
 			
 			theV2 = new Vector2(theV.x, theV.z);
-			thD = theV2.magnitude;
+			theDistance = theV2.magnitude;
 			
-			if (thD < itsViewRange && thD > itsCloseRange) {
-				thA = Vector2.Angle(theV2, Vector2.up);
+			if (theDistance < itsViewRange && theDistance > itsCloseRange) {
+				theAngle = Vector2.Angle(theV2, Vector2.up);
 				
 				// Visible within 37.589° of camera forward, widened by the projector's angular
 				// half-size.
-				if (thA < 37.589f + Mathf.Atan(itsProjectorSize / thD) * Mathf.Rad2Deg) {
+				if (theAngle < 37.589f + Mathf.Atan(itsProjectorSize / theDistance) * Mathf.Rad2Deg) {
 					theFlag = true;
 					
 					itsTransform.eulerAngles = itsWorldAngle;

@@ -8,7 +8,7 @@ public class SoundVolumeManager : MonoBehaviour
 	public GUIStyle		itsHzSliderBaseStyle;
 	public GUIStyle		itsHzSliderThumbStyle;
 
-	private	float		itsVoluneLevel;
+	private	float		itsVolumeLevel;
 	private	float		itsToolDelay;
 	private	bool		isToolEnable;
 	private	Matrix4x4	itsGuiMatrix;
@@ -30,8 +30,8 @@ public class SoundVolumeManager : MonoBehaviour
 			PlayerPrefs.Save();
 		}
 
-		itsVoluneLevel=PlayerPrefs.GetFloat("SoundVolumeLevel");
-		AudioListener.volume=itsVoluneLevel;
+		itsVolumeLevel=PlayerPrefs.GetFloat("SoundVolumeLevel");
+		AudioListener.volume=itsVolumeLevel;
 
 		itsGuiMatrix=ScreenManager.GetGuiMatrix(Vector2.zero,1,0);
 	}
@@ -51,13 +51,13 @@ public class SoundVolumeManager : MonoBehaviour
 			if (!(Time.time>=itsToolDelay))
 			{
 				GUI.Label(new Rect(0,0,100,24),new GUIContent(string.Empty,"SoundArea"),itsBackStyle);
-				theVolume=GUI.HorizontalSlider(new Rect(5,6,70,12),itsVoluneLevel,0,1,itsHzSliderBaseStyle,itsHzSliderThumbStyle);
+				theVolume=GUI.HorizontalSlider(new Rect(5,6,70,12),itsVolumeLevel,0,1,itsHzSliderBaseStyle,itsHzSliderThumbStyle);
 
-				if (theVolume!=itsVoluneLevel)
+				if (theVolume!=itsVolumeLevel)
 				{
-					itsVoluneLevel=theVolume;
-					AudioListener.volume=itsVoluneLevel;
-					PlayerPrefs.SetFloat("SoundVolumeLevel",itsVoluneLevel);
+					itsVolumeLevel=theVolume;
+					AudioListener.volume=itsVolumeLevel;
+					PlayerPrefs.SetFloat("SoundVolumeLevel",itsVolumeLevel);
 					PlayerPrefs.Save();
 				}
 			}
@@ -67,7 +67,7 @@ public class SoundVolumeManager : MonoBehaviour
 
 			// Icon index by level: above 0.7 gives 3, above 0.4 gives 2, above 0.1 gives 1,
 			// otherwise 0. For example 0.5 gives 2, so the array needs at least 4 textures.
-			thePictureNo=0.4f<itsVoluneLevel?0.7f<itsVoluneLevel?3:2:0.1f<itsVoluneLevel?1:0;
+			thePictureNo=0.4f<itsVolumeLevel?0.7f<itsVolumeLevel?3:2:0.1f<itsVolumeLevel?1:0;
 			GUI.DrawTexture(new Rect(80,4,16,16),itsSoundVolumePicture[thePictureNo]);
 
 			GUI.EndGroup();

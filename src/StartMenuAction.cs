@@ -17,11 +17,11 @@ public class StartMenuAction : MonoBehaviour
 
 	public virtual IEnumerator Start ()
 	{
-		GameObject		itsGoalPointerInstance=null;
-		GameObject		itsHelpCameraInstance=null;
+		GameObject		theGoalPointerInstance=null;
+		GameObject		theHelpCameraInstance=null;
 
 		if (!itsGamePlayer) itsGamePlayer=GameObject.FindWithTag("Player");
-		itsGoalPointerInstance=Instantiate(itsGoalPointer);
+		theGoalPointerInstance=Instantiate(itsGoalPointer);
 		itsGuiMatrix=ScreenManager.GetGuiMatrix(Vector2.zero,1,0);
 
 		itsMode=0;
@@ -39,10 +39,10 @@ public class StartMenuAction : MonoBehaviour
 
 			if (itsMode==2)
 			{
-				itsHelpCameraInstance=Instantiate(itsHelpCamera);
-				while (-0.29f<itsHelpCameraInstance.transform.position.y) yield return new WaitForSeconds(0.1f);
-				while (itsHelpCameraInstance.transform.position.y<-0.28f) yield return new WaitForSeconds(0.1f);
-				while (itsHelpCameraInstance) yield return new WaitForSeconds(0.1f);
+				theHelpCameraInstance=Instantiate(itsHelpCamera);
+				while (-0.29f<theHelpCameraInstance.transform.position.y) yield return new WaitForSeconds(0.1f);
+				while (theHelpCameraInstance.transform.position.y<-0.28f) yield return new WaitForSeconds(0.1f);
+				while (theHelpCameraInstance) yield return new WaitForSeconds(0.1f);
 			}
 		}
 
@@ -50,12 +50,12 @@ public class StartMenuAction : MonoBehaviour
 		if (itsMode<9)
 		{
 			GetComponent<AudioSource>().Play();
-			itsGoalPointerInstance.GetComponent<GoalPointerAction>().GoAway();
+			theGoalPointerInstance.GetComponent<GoalPointerAction>().GoAway();
 			Destroy(gameObject,.35f);
 		}
 		else
 		{
-			Destroy(itsGoalPointerInstance);
+			Destroy(theGoalPointerInstance);
 			Instantiate(itsQuitScreen);
 		}
 	}
