@@ -54,8 +54,4 @@ public class AlbilinBehaviour : MonoBehaviour
 			}
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -72,12 +72,4 @@ public class BarrierCullingController : MonoBehaviour
 	{
 		isBirdseye = theValue;
 	}
-
-	public virtual void Main()
-	{
-	}
-
-	static BarrierCullingController()
-	{
-	}
 }

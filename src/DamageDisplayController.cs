@@ -49,8 +49,4 @@ public class DamageDisplayController : MonoBehaviour
 		itsMaterial.color = theColor;
 		itsRenderer.enabled = true;
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -40,8 +40,4 @@ public class DangerExplosionAction : MonoBehaviour
 			theIndex++;
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

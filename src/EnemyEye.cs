@@ -66,12 +66,4 @@ public class EnemyEye : MonoBehaviour
 		}
 		return theResult;
 	}
-
-	public virtual void Main()
-	{
-	}
-
-	static EnemyEye()
-	{
-	}
 }

@@ -53,8 +53,4 @@ public class GobkingBehaviour : MonoBehaviour
 			}
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

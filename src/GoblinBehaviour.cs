@@ -54,8 +54,4 @@ public class GoblinBehaviour : MonoBehaviour
 			}
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

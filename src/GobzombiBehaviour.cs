@@ -54,8 +54,4 @@ public class GobzombiBehaviour : MonoBehaviour
 			}
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

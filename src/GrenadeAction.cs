@@ -75,8 +75,6 @@ public class GrenadeAction : MonoBehaviour
             itsFireStatus = 3;
             Object.Destroy(base.gameObject);
         }
-
-        return;
     }
 
     public virtual void OnCollisionEnter(Collision theCollision)
@@ -85,8 +83,6 @@ public class GrenadeAction : MonoBehaviour
         {
             itsFireStatus = ((theCollision.transform.tag != "Monolith") ? 1 : 2);
         }
-
-        return;
     }
 
     /// <summary>
@@ -98,11 +94,5 @@ public class GrenadeAction : MonoBehaviour
         yield return new WaitForSeconds(theTimeLimit);
 
         isTimerActive = true;
-
-        yield break;
-    }
-
-    public void Main()
-    {
     }
 }

@@ -77,7 +77,7 @@ public class HelpAction : MonoBehaviour
         itsSpeedW = Vector3.zero;
         itsSpeedR = 0;
         // Fixed at Awake, so the page total does not follow later changes to itsHelpText.
-        itsPageLengthString = " / " + System.Linq.Enumerable.Count(this.itsHelpText).ToString();
+        itsPageLengthString = " / " + itsHelpText.Length.ToString();
     }
 
     public virtual IEnumerator Start()
@@ -106,8 +106,6 @@ public class HelpAction : MonoBehaviour
         yield return null;
         SetHelpString();
         itsPhase = 1;
-
-        yield break;
     }
 
     public virtual void Update()
@@ -230,8 +228,6 @@ public class HelpAction : MonoBehaviour
             // During the turn the player copies this camera's rotation.
             itsPlayerTransform.eulerAngles = itsTransform.eulerAngles;
         }
-
-        return;
     }
 
     /// <summary>
@@ -275,7 +271,7 @@ public class HelpAction : MonoBehaviour
                     GUI.DrawTexture(new Rect(344, 550, 32, 32), itsDisableButtonPicture[1]);
                     GUI.DrawTexture(new Rect(304, 550, 32, 32), itsDisableButtonPicture[0]);
                 }
-                if (itsHelpPage < System.Linq.Enumerable.Count(this.itsHelpText) - 1)
+                if (itsHelpPage < itsHelpText.Length - 1)
                 {
                     if (GUI.Button(new Rect(424, 550, 32, 32), string.Empty, itsNavButtonStyle[3]))
                     {
@@ -286,7 +282,7 @@ public class HelpAction : MonoBehaviour
                     if (GUI.Button(new Rect(464, 550, 32, 32), string.Empty, itsNavButtonStyle[4]))
                     {
                         itsAudio.PlayOneShot(itsClickSoundClip, itsClickSoundVolume);
-                        itsHelpPage = System.Linq.Enumerable.Count(this.itsHelpText) - 1;
+                        itsHelpPage = itsHelpText.Length - 1;
                         SetHelpString();
                     }
                 }
@@ -327,16 +323,10 @@ public class HelpAction : MonoBehaviour
         // scene could be out of range.
         itsHelpString = itsHelpText[itsHelpPage].text;
         itsPageString = (itsHelpPage + 1).ToString() + itsPageLengthString;
-        return;
     }
 
     public virtual void ChangeGuiMatrix(Matrix4x4 theGuiMatrix)
     {
         itsGuiMatrix = theGuiMatrix;
-        return;
-    }
-
-    public void Main()
-    {
     }
 }

@@ -63,8 +63,4 @@ public class HideOutController : MonoBehaviour
             yield return new WaitForSeconds(!theHideFlag ? Random.Range(1f, 1.5f) : 0.2f);
         }
     }
-
-    public void Main()
-    {
-    }
 }

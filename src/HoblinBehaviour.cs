@@ -54,8 +54,4 @@ public class HoblinBehaviour : MonoBehaviour
 			}
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

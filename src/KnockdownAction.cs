@@ -20,11 +20,5 @@ public class KnockdownAction : MonoBehaviour
         {
             this.GetComponent<Rigidbody>().AddForce(thePower * 10, ForceMode.Impulse);
         }
-
-        return;
-    }
-
-    public void Main()
-    {
     }
 }
