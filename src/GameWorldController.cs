@@ -384,10 +384,10 @@ public class GameWorldController : MonoBehaviour
 		theCleanObjects = GameObject.FindGameObjectsWithTag("Barrier");
 		if (theCleanObjects != null)
 		{
-			IEnumerator enumerator = theCleanObjects.GetEnumerator();
-			while (enumerator.MoveNext())
+			IEnumerator theEnumerator = theCleanObjects.GetEnumerator();
+			while (theEnumerator.MoveNext())
 			{
-				theCleanObject = (GameObject)enumerator.Current;
+				theCleanObject = (GameObject)theEnumerator.Current;
 				// An element may already be destroyed, and a destroyed object converts to false,
 				// so it is skipped.
 				if (theCleanObject)
@@ -400,10 +400,10 @@ public class GameWorldController : MonoBehaviour
 		theCleanObjects = GameObject.FindGameObjectsWithTag("Enemy");
 		if (theCleanObjects != null)
 		{
-			IEnumerator enumerator2 = theCleanObjects.GetEnumerator();
-			while (enumerator2.MoveNext())
+			IEnumerator theEnumerator = theCleanObjects.GetEnumerator();
+			while (theEnumerator.MoveNext())
 			{
-				theCleanObject = (GameObject)enumerator2.Current;
+				theCleanObject = (GameObject)theEnumerator.Current;
 				if (theCleanObject)
 				{
 					UnityEngine.Object.Destroy(theCleanObject);
@@ -414,10 +414,10 @@ public class GameWorldController : MonoBehaviour
 		theCleanObjects = GameObject.FindGameObjectsWithTag("Extra");
 		if (theCleanObjects != null)
 		{
-			IEnumerator enumerator3 = theCleanObjects.GetEnumerator();
-			while (enumerator3.MoveNext())
+			IEnumerator theEnumerator = theCleanObjects.GetEnumerator();
+			while (theEnumerator.MoveNext())
 			{
-				theCleanObject = (GameObject)enumerator3.Current;
+				theCleanObject = (GameObject)theEnumerator.Current;
 				if (theCleanObject)
 				{
 					UnityEngine.Object.Destroy(theCleanObject);
